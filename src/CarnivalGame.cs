@@ -3,7 +3,6 @@ using DG.Tweening;
 using PlayFab.EconomyModels;
 using System.Collections.Generic;
 using UnityEngine;
-using static LeaderboardResultsRow;
 
 /// <summary>
 /// Base for carnival booths: camera zoom to the booth, instructions UI, ticket spending and

@@ -9,6 +9,7 @@ public class PlaylistItem
 {
     public string name;
     public string url;
+    public int duration;
 
 }
 

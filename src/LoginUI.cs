@@ -1,6 +1,4 @@
 using DG.Tweening;
-using Moralis.Platform.Objects;
-using Moralis.WebGL.Serializers;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using MoralisUnity;
 using MoralisUnity.Kits.AuthenticationKit;
 using MoralisUnity.Platform.Objects;
-using QRCoder.Unity;
 using UnityEngine;
 using WalletConnectSharp.Core.Models;
 using WalletConnectSharp.Unity;
@@ -314,4 +313,13 @@ public class MoralisAppManager : AuthenticationKit
         GameModel.Instance.LoadScene("Lobby");
     }
 
+}
+
+/// <summary>
+/// What the account cloud functions answer.
+/// </summary>
+public struct User_CreateAccountResults
+{
+    public bool success;
+    public string message;
 }

@@ -9,7 +9,6 @@ using TMPro;
 using Mirror;
 using System;
 using QRCoder;
-using QRCoder.Unity;
 using UnityEngine.Networking;
 using UnityEngine.Rendering;
 using PlayFab;
@@ -21,6 +20,8 @@ using PlayFab.ClientModels;
 /// </summary>
 public class SettingsUI : UIBase
 {
+    public enum MicMuteToggle { MOMENTARY_UNMUTE = 0, MOMENTARY_MUTE = 1 }
+
     private static SettingsUI instance;
     /// <summary>
     /// Lazily finds the panel in the scene on first access and caches it; it stays null if no

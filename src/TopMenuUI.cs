@@ -10,6 +10,8 @@ using UnityEngine.UI;
 /// </summary>
 public class TopMenuUI : UIBase
 {
+    public enum UIMenuItem { MAP, CHAT, NICKNAME, SETTINGS }
+
     private static TopMenuUI instance;
     public static TopMenuUI Instance
     {

@@ -1,16 +1,13 @@
 using Mirror;
 
-namespace Mirror
+/// <summary>
+/// Text sent to all clients, for example just before a maintenance shutdown.
+/// </summary>
+public struct ServerMessage : NetworkMessage
 {
-    /// <summary>
-    /// Text sent to all clients, for example just before a maintenance shutdown.
-    /// </summary>
-    public struct ServerMessage : NetworkMessage
+    public string message;
+    public ServerMessage(string msg)
     {
-        public string message;
-        public ServerMessage(string msg)
-        {
-            message = msg;
-        }
+        message = msg;
     }
 }

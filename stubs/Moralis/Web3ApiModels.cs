@@ -1,0 +1,10 @@
+// Stand-in for the Moralis Web3 API models namespace (src only imports it): an NFT owner row. Not the vendor's code.
+namespace MoralisUnity.Web3Api.Models
+{
+    public class NftOwner
+    {
+        public string TokenAddress;
+        public string TokenId;
+        public string OwnerOf;
+    }
+}

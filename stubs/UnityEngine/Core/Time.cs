@@ -1,0 +1,56 @@
+// Stand-in for the Unity engine (UnityEngine): Time on a simulated clock that the host advances frame by
+// frame, and Debug writing to the console. Not the vendor's code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        internal static float now, unscaledNow, delta, unscaledDelta, levelLoadTime;
+        internal static int frames;
+        public static float time => now;
+        public static double timeAsDouble => now;
+        public static float deltaTime => delta;
+        public static float unscaledTime => unscaledNow;
+        public static float unscaledDeltaTime => unscaledDelta;
+        public static float realtimeSinceStartup => unscaledNow;
+        public static double realtimeSinceStartupAsDouble => unscaledNow;
+        public static float timeSinceLevelLoad => now - levelLoadTime;
+        public static float smoothDeltaTime => delta;
+        public static float fixedTime => now;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float maximumDeltaTime { get; set; } = 0.3333f;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount => frames;
+    }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild => true;
+        static void Write(LogType type, object message)
+        {
+            string text = message?.ToString() ?? "Null";
+            EngineHost.Logs.Add((type, text));
+            if (EngineHost.EchoLog) Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+        }
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void Log(object message, Object context) => Write(LogType.Log, message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
+        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void LogError(object message, Object context) => Write(LogType.Error, message);
+        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void LogException(Exception exception) => Write(LogType.Exception, exception);
+        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
+        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
+        public static void Break() { }
+    }
+}

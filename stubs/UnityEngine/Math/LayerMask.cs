@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine.LayerMask (32-bit layer mask and the project's layer names). Not the vendor's code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct LayerMask
+    {
+        int m_Mask;
+
+        public int value { get => m_Mask; set => m_Mask = value; }
+
+        public static implicit operator int(LayerMask mask) => mask.m_Mask;
+        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
+
+        // The engine's built-in layers; the host may name more with SetLayerName (not part of the engine's surface).
+        static readonly string[] names = NewTable();
+        static string[] NewTable()
+        {
+            var t = new string[32];
+            for (int i = 0; i < 32; i++) t[i] = "";
+            t[0] = "Default"; t[1] = "TransparentFX"; t[2] = "Ignore Raycast"; t[4] = "Water"; t[5] = "UI";
+            return t;
+        }
+        public static void SetLayerName(int layer, string layerName) { if (layer >= 0 && layer < 32) names[layer] = layerName ?? ""; }
+
+        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] : "";
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            return Array.IndexOf(names, layerName);
+        }
+        public static int GetMask(params string[] layerNames)
+        {
+            if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
+            int mask = 0;
+            foreach (var n in layerNames)
+            {
+                int l = NameToLayer(n);
+                if (l != -1) mask |= 1 << l;
+            }
+            return mask;
+        }
+    }
+}

@@ -1,0 +1,93 @@
+// Stand-in for Unity's Animator, AnimatorStateInfo and legacy Animation: they record parameters and the playing
+// state; a state whose clip (same name, in the runtimeAnimatorController) has events sends them as the engine does,
+// in simulated time. Not the vendor's code.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
+
+    public struct AnimatorStateInfo
+    {
+        internal string stateName;
+        public float normalizedTime { get; internal set; }
+        public float length { get; internal set; }
+        public bool IsName(string name) => stateName == name;
+    }
+
+    public class Animator : Behaviour
+    {
+        static readonly List<Animator> ticking = new List<Animator>();
+
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        string state;
+        float stateTime, playStart;
+        AnimationClip stateClip;
+
+        [field: SerializeField] public float speed { get; set; } = 1f;
+        [field: SerializeField] public AnimatorCullingMode cullingMode { get; set; }
+        [field: SerializeField] public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public void SetTrigger(string name) => parameters[name] = true;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
+
+        public void Play(string stateName)
+        {
+            state = stateName;
+            stateTime = 0f;
+            playStart = Time.time;
+            stateClip = null;
+            if (runtimeAnimatorController != null)
+                foreach (var clip in runtimeAnimatorController.animationClips)
+                    if (clip != null && clip.name == stateName) stateClip = clip;
+            if (stateClip != null && stateClip.events.Length > 0)
+            {
+                lock (ticking) if (!ticking.Contains(this)) ticking.Add(this);
+                EngineHost.FrameUpdate -= Tick;
+                EngineHost.FrameUpdate += Tick;
+            }
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            float len = stateClip != null ? stateClip.length : 0f;
+            return new AnimatorStateInfo { stateName = state, length = len, normalizedTime = len > 0 ? (Time.time - playStart) * speed / len : 0f };
+        }
+
+        static void Tick()
+        {
+            Animator[] list;
+            lock (ticking) { ticking.RemoveAll(a => a == null || a.stateClip == null); list = ticking.ToArray(); }
+            foreach (var a in list)
+            {
+                if (!a.isActiveAndEnabled) continue;
+                var clip = a.stateClip;
+                float before = a.stateTime;
+                a.stateTime += Time.deltaTime * a.speed;
+                foreach (var e in clip.events)
+                {
+                    bool due = e.time > before && e.time <= a.stateTime || before == 0f && e.time == 0f;
+                    if (due && a.stateClip == clip && a) a.gameObject.SendMessage(e.functionName);
+                }
+                if (a.stateClip == clip && a.stateTime >= clip.length) lock (ticking) ticking.Remove(a);
+            }
+        }
+    }
+
+    public class Animation : Behaviour
+    {
+        string playing;
+
+        [field: SerializeField] public AnimationClip clip { get; set; }
+        public bool isPlaying => playing != null;
+
+        public bool Play() => Play(clip != null ? clip.name : "");
+        public bool Play(string animation) { playing = animation; return true; }
+        public bool IsPlaying(string name) => playing == name;
+    }
+}
