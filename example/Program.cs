@@ -1,6 +1,20 @@
+// The start: registers the scene builders, loads the named scene (Login by default) the way the game
+// does, starts the host in a game scene, runs frames in simulated time and prints the log.
+using System;
+using System.Linq;
+using Mirror;
+using UnityEngine;
+
 public static class Program
 {
-    public static void Main(string[] args)
+    public static int Main(string[] args)
     {
+        string scene = args.FirstOrDefault(a => !a.StartsWith("-")) ?? "Login";
+        Scenes.RegisterAll();
+        Scenes.Load(scene);
+        if (SceneKit.GameScenes.Contains(scene)) NetworkManager.singleton.StartHost();
+        EngineHost.Run(20f);
+        Console.WriteLine($"[{scene}] ran {Time.frameCount} frames, {Time.time:0.0} s simulated; {EngineHost.Exceptions.Count} exception(s)");
+        return EngineHost.Exceptions.Count == 0 ? 0 : 1;
     }
 }

@@ -383,33 +383,43 @@ namespace UnityEngine
 
         // ---- placeholders ----
         // Fills the unset serialized references of a component the way a scene file would hold them: a new
-        // (inactive while filled) GameObject carrying the needed component, a blank asset, empty strings and
-        // collections, new serializable objects. Placeholder components are filled too, down to `depth` levels.
-        public static void FillReferences(Component component, int depth = 1)
+        // child GameObject carrying the needed component (inactive while filled), a blank asset, empty strings
+        // and collections, new serializable objects. Placeholder components are filled too, down to `depth` levels.
+        // With listItems, empty lists of engine objects get that many placeholders too.
+        public static void FillReferences(Component component, int depth = 1, int listItems = 0)
         {
             foreach (var f in SerializedFields(component.GetType(), typeof(MonoBehaviour)))
             {
                 var type = f.FieldType;
                 var value = f.GetValue(component);
+                if (listItems > 0 && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(type.GetGenericArguments()[0])
+                    && (value == null || ((IList)value).Count == 0))
+                {
+                    var list = (IList)Activator.CreateInstance(type);
+                    for (int i = 0; i < listItems; i++) list.Add(Placeholder(type.GetGenericArguments()[0], f.Name + i, depth, component.transform));
+                    f.SetValue(component, list);
+                    continue;
+                }
                 if (value is Object o ? o != null : value != null) continue;
                 if (!Serializable(type)) continue;
-                f.SetValue(component, Placeholder(type, f.Name, depth));
+                f.SetValue(component, Placeholder(type, f.Name, depth, component.transform));
             }
         }
 
-        static object Placeholder(Type type, string name, int depth)
+        static object Placeholder(Type type, string name, int depth, Transform parent)
         {
             if (type == typeof(string)) return "";
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType) return Activator.CreateInstance(type);
             if (!typeof(Object).IsAssignableFrom(type)) return NewInstance(type);
-            if (type == typeof(GameObject)) return new GameObject(name);
+            if (type == typeof(GameObject)) { var g = new GameObject(name); g.transform.SetParent(parent, false); return g; }
             if (typeof(Component).IsAssignableFrom(type))
             {
                 var concrete = Concrete(type);
                 if (concrete == null) return null;
                 var go = new GameObject(name);
                 go.SetActive(false);
+                go.transform.SetParent(parent, false);
                 var c = go.AddComponent(concrete);
                 if (depth > 1 && c is MonoBehaviour) FillReferences(c, depth - 1);
                 go.SetActive(true);
