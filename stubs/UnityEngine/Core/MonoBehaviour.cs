@@ -190,6 +190,11 @@ namespace UnityEngine
             remove { completedHandlers -= value; }
         }
         Action<AsyncOperation> completedHandlers;
-        internal void Complete() { progressValue = 1f; done = true; completedHandlers?.Invoke(this); }
+        internal void Complete()
+        {
+            progressValue = 1f;
+            done = true;
+            try { completedHandlers?.Invoke(this); } catch (Exception e) { EngineHost.ReportException(e); }
+        }
     }
 }

@@ -111,11 +111,11 @@ namespace UnityEngine.SceneManagement
             loaded.Add(name);
             string keep = activeSceneName;
             activeSceneName = name;
-            builders.First(b => b.name == name).build();
+            try { builders.First(b => b.name == name).build(); } catch (Exception e) { EngineHost.ReportException(e); }
             if (mode == LoadSceneMode.Additive) activeSceneName = keep;
             var scene = new Scene { sceneName = name };
             if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(previous, scene);
-            sceneLoaded?.Invoke(scene, mode);
+            try { sceneLoaded?.Invoke(scene, mode); } catch (Exception e) { EngineHost.ReportException(e); }
         }
     }
 }
