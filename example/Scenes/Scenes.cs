@@ -11,6 +11,12 @@ public static partial class Scenes
         EngineHost.RegisterScene("Login", Login);
         EngineHost.RegisterScene("LoadScreen", LoadScreen);
         EngineHost.RegisterScene("Lobby", Lobby);
+        EngineHost.RegisterScene("Carnival", Carnival);
+        EngineHost.RegisterScene("Disco", Disco);
+        EngineHost.RegisterScene("HallOfHeroes", HallOfHeroes);
+        EngineHost.RegisterScene("HackAndSlash", HackAndSlash);
+        EngineHost.RegisterScene("WorldMap", WorldMap);
+        EngineHost.RegisterScene("CharacterTest", CharacterTest);
     }
 
     // Loads a scene as the game does and runs the frame that builds it.

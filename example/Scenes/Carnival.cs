@@ -1,0 +1,10 @@
+using UnityEngine;
+using static SceneKit;
+
+public static partial class Scenes
+{
+    static void Carnival()
+    {
+        GameScene<Carnival>("Carnival");
+    }
+}
