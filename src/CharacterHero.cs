@@ -54,6 +54,7 @@ public class CharacterHero : CharacterStats
         // entries or the loop below and UpdateCooldown index past the end.
         this.cooldowns = new float[3];
         canDash = true;
+        movementEnabled = true;
 
         for (int i = 0; i < this.skillButtons.Length; i++)
         {
@@ -385,6 +386,7 @@ public class CharacterHero : CharacterStats
 
     protected virtual void UpdateSkillMarkersState(int i)
     {
+        this.skillSettings[i].skillMarker.transform.position = this.GetSkillMarkerPosition(i);
         // Holding the canceller while aiming shows the cannot-cast material on the marker.
         if (this.skillCanceller.state == UniversalButton.ButtonState.Pressed)
         {

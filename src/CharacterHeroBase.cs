@@ -28,7 +28,7 @@ public class CharacterHeroBase : MonoBehaviour
         anim.runtimeAnimatorController = originalAnimController;
         // Tells the Opsive locomotion that the character changed immediately, so it re-syncs after
         // the controller swap.
-        Opsive.Shared.Events.EventHandler.ExecuteEvent(SceneScript.Instance.localPlayer.locomotion, "OnCharacterImmediateTransformChange", true);
+        Opsive.Shared.Events.EventHandler.ExecuteEvent(SceneScript.Instance.localPlayer.locomotion.gameObject, "OnCharacterImmediateTransformChange", true);
     }
 
     public void PlayAnimator(string animName)

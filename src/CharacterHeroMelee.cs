@@ -85,7 +85,7 @@ public class CharacterHeroMelee : CharacterHeroBase
             anim = GetComponent<Animator>();
 
         anim.runtimeAnimatorController = originalAnimController;
-        Opsive.Shared.Events.EventHandler.ExecuteEvent(SceneScript.Instance.localPlayer.locomotion, "OnCharacterImmediateTransformChange", true);
+        Opsive.Shared.Events.EventHandler.ExecuteEvent(SceneScript.Instance.localPlayer.locomotion.gameObject, "OnCharacterImmediateTransformChange", true);
         // Camera zoom is allowed only when the melee controller is off.
         SceneScript.Instance.localPlayer.cameraController.CanZoom = true;
     }
@@ -97,7 +97,7 @@ public class CharacterHeroMelee : CharacterHeroBase
             anim = GetComponent<Animator>();
 
         anim.runtimeAnimatorController = meleeWeaponAnimController;
-        Opsive.Shared.Events.EventHandler.ExecuteEvent(SceneScript.Instance.localPlayer.locomotion, "OnCharacterImmediateTransformChange", true);
+        Opsive.Shared.Events.EventHandler.ExecuteEvent(SceneScript.Instance.localPlayer.locomotion.gameObject, "OnCharacterImmediateTransformChange", true);
         this.meleeWeaponWeapon.SetActive(true);
         SceneScript.Instance.localPlayer.cameraController.CanZoom = false;
     }

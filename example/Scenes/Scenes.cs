@@ -19,10 +19,12 @@ public static partial class Scenes
         EngineHost.RegisterScene("CharacterTest", CharacterTest);
     }
 
-    // Loads a scene as the game does and runs the frame that builds it.
+    // Loads a scene as the game does and runs the frame that builds it and the one that starts its scripts,
+    // so players join a started scene.
     public static void Load(string name)
     {
         SceneManager.LoadScene(name);
+        EngineHost.Frame();
         EngineHost.Frame();
     }
 
