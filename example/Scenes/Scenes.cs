@@ -33,8 +33,8 @@ public static partial class Scenes
         var canvas = Add<Canvas>("UICanvas");
         canvas.tag = "UICanvas";
         var login = Add<LoginUI>("LoginUI", canvas.transform);
-        var kit = Add<MoralisAppManager>("MoralisAppManager");
-        Add<Sylatia.Web3>("Web3", null, w => { w.authKit = kit.gameObject; w.view = login.gameObject; });
+        // The auth kit sits under Web3, which keeps it (and the signed-in user) across scene loads.
+        Add<Sylatia.Web3>("Web3", null, w => { w.authKit = Add<MoralisAppManager>("MoralisAppManager", w.transform).gameObject; w.view = login.gameObject; });
         Add<GameMessageUI>("GameMessageUI", canvas.transform);
     }
 
