@@ -1,4 +1,5 @@
 using DG.Tweening;
+using MoralisUnity;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -265,6 +266,8 @@ public class LoginUI : UIBase
         // directly and the returned task is not awaited.
         if (!MoralisAppManager.Instance.IsLoggedIn())
         {
+            // The account is created with the typed details once the wallet has signed in.
+            MoralisAppManager.Instance.OnConnected.AddListener(() => MoralisAppManager.Instance.CreateNewAccount(createEmailInput.text, createPasswordInput.text, userNameInput.text));
             MoralisAppManager.Instance.LoginWithWallet();
         }
         else
@@ -318,6 +321,8 @@ public class LoginUI : UIBase
     // Platfrom Login Function Calls ---------------------------
     private void IntialPage_LoginWithEmailBtnPressed()
     {
+        ShowLoginWithPasswordPage();
+        EmailLoginFlow.SetActive(true);
     }
 
     /// <summary>
@@ -372,7 +377,11 @@ public class LoginUI : UIBase
             return;
         }else{
             SetFeedbackMsg("Login Successful");
-            MoralisAppManager.Instance.LaunchGame();
+            // An account without a wallet is offered the link first; "No" launches the game.
+            if (MoralisAppManager.Instance.IsWalletLinked())
+                MoralisAppManager.Instance.LaunchGame();
+            else
+                ShowLinkedWalletPrompt();
         }
     }
 
@@ -431,9 +440,17 @@ public class LoginUI : UIBase
         loginPasswordInput.ForceLabelUpdate();
     }
 
-    public void ResetPasswordBtnPressed()
+    public async void ResetPasswordBtnPressed()
     {
-        Debug.Log($"Need to implement for Moralis");
+        try
+        {
+            await Moralis.GetClient().RequestPasswordResetAsync(createEmailInput.text);
+            SuccessResetPassword();
+        }
+        catch (System.Exception e)
+        {
+            SetFeedbackMsg(e.Message);
+        }
     }
 
     public void BackToCreateAccountPressed()

@@ -45,7 +45,7 @@ public class MoralisAppManager : AuthenticationKit
 
     protected void Awake()
     {
-        // Refreshes the stored user each time a wallet connection completes.
+        // Refreshes the stored user and launches the game each time a wallet connection completes.
         OnConnected.AddListener(HandleOnConnected);
     }
 
@@ -57,6 +57,12 @@ public class MoralisAppManager : AuthenticationKit
     {
         user = await Moralis.GetUserAsync();
         Debug.Log("MoralisAppManager: Connected as " + user.username);
+        if (linkingUser != null)
+        {
+            await FinishLinkingToWallet(user);
+            user = await Moralis.GetUserAsync();
+        }
+        LaunchGame();
     }
 
     public void SetUser(MoralisUser connectedUser)
@@ -174,9 +180,9 @@ public class MoralisAppManager : AuthenticationKit
     {
 
         Debug.Log("LinkAccountToWallet, " + State.ToString());
-        // Kept so FinishLinkingToWallet can link it after the wallet login replaces the current
-        // user.
-        linkingUser = user;
+        // The account of the given username and password, kept so FinishLinkingToWallet can link
+        // it after the wallet login replaces the current user.
+        linkingUser = await Moralis.LogInAsync(username, password);
         if (MoralisAppManager.Instance.IsConnected())
         {
             MoralisAppManager.Instance.Disconnect();
@@ -224,7 +230,7 @@ public class MoralisAppManager : AuthenticationKit
 
     public bool IsWalletLinked()
     {
-        return true;
+        return user != null && !string.IsNullOrEmpty(user.ethAddress);
     }
 
 
@@ -293,6 +299,12 @@ public class MoralisAppManager : AuthenticationKit
         if (State != AuthenticationKitState.WalletSigned && State != AuthenticationKitState.PreInitialized && State != AuthenticationKitState.Initializing)
         {
             Debug.Log("LoginWithWallet, initiating connection");
+            if (Application.platform == RuntimePlatform.Android)
+                LoginUI.Instance.ShowWeb3Android();
+            else if (Application.platform == RuntimePlatform.IPhonePlayer)
+                LoginUI.Instance.ShowWeb3Ios();
+            else
+                LoginUI.Instance.ShowWeb3QRMenu();
             Connect();
         }
     }

@@ -33,6 +33,10 @@ public static partial class Scenes
         var canvas = Add<Canvas>("UICanvas");
         canvas.tag = "UICanvas";
         var login = Add<LoginUI>("LoginUI", canvas.transform);
+        // The scene opens on the wallet and guest choices; the other pages start hidden.
+        foreach (var page in new[] { "createAccountContainer", "loginContainer", "loginWithPasswordContainer", "linkWalletContainer",
+            "EmailLoginFlow", "web3QRContainer", "web3IOSContainer", "web3AndroidContainer" })
+            login.Get<GameObject>(page).SetActive(false);
         // The auth kit sits under Web3, which keeps it (and the signed-in user) across scene loads.
         Add<Sylatia.Web3>("Web3", null, w => { w.authKit = Add<MoralisAppManager>("MoralisAppManager", w.transform).gameObject; w.view = login.gameObject; });
         Add<GameMessageUI>("GameMessageUI", canvas.transform);

@@ -1,18 +1,36 @@
 using Mirror;
 using MoralisUnity;
+using MoralisUnity.Kits.AuthenticationKit;
+using MoralisUnity.Platform.Objects;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
+// The login screen's jobs (J1-J6) through LoginUI's buttons in the Login scene as the example builds it.
 public class AccountTests : GameTest
 {
     static LoginUI Login() { Scenes.Load("Login"); EngineHost.Frame(); return LoginUI.Instance; }
+    static TMP_InputField Field(LoginUI ui, string name) => ui.Get<TMP_InputField>(name);
+    static bool Shown(LoginUI ui, string page) => ui.Get<GameObject>(page).activeSelf;
+    static string Message(LoginUI ui) => ui.Get<TextMeshProUGUI>("feedbackMessageText").text;
+    static string Scene() => SceneManager.GetActiveScene().name;
+    static MoralisUser StoredUser(string name) => MoralisStore.Rows<MoralisUser>().Find(u => u.username == name);
 
+    static void Type(LoginUI ui, string user, string password, string email = null)
+    {
+        Field(ui, "userNameInput").text = Field(ui, "loginUserInput").text = user;
+        Field(ui, "createPasswordInput").text = Field(ui, "loginPasswordInput").text = password;
+        Field(ui, "createEmailInput").text = email ?? "";
+    }
+
+    // Runs the LoadScreen into the Lobby, starts the host there and gives the local player.
     static Player LobbyPlayer()
     {
-        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Lobby", 10f));
+        Assert.True(EngineHost.RunUntil(() => Scene() == "Lobby", 10f));
         NetworkManager.singleton.StartHost();
         EngineHost.Run(10f);
+        Assert.Empty(EngineHost.Exceptions);
         return SceneScript.Instance.localPlayer;
     }
 
@@ -21,11 +39,179 @@ public class AccountTests : GameTest
     {
         Login().loginAsGuestBtn.onClick.Invoke();
         EngineHost.Frame();
-        Assert.Equal("LoadScreen", SceneManager.GetActiveScene().name);
+        Assert.Equal("LoadScreen", Scene());
         var player = LobbyPlayer();
         Assert.True(player.IsGuest);
-        Assert.StartsWith("Guest ", player.name);
+        Assert.StartsWith("Guest ", player.displayName);
         Assert.Equal("guest", player.userId);
+    }
+
+    [Fact]
+    public void CreateAccountSignsInAndLaunches()
+    {
+        var ui = Login();
+        ui.showCreateAccountPageBtn.onClick.Invoke();
+        Type(ui, "alice", "pw", "alice@example.com");
+        ui.createAccountBtn.onClick.Invoke();
+        Assert.Equal("Wallet Not Linked", Message(ui));
+        Assert.Equal("alice", LobbyPlayer().displayName);
+        Assert.Equal("alice@example.com", StoredUser("alice").email);
+    }
+
+    [Theory]
+    [InlineData("", "pw", "a@example.com", "Please enter an username.")]
+    [InlineData("alice", "", "a@example.com", "Please enter a password.")]
+    [InlineData("alice", "pw", "", "Please enter an email address.")]
+    [InlineData("taken", "pw", "a@example.com", "Account already exists for this username.")]
+    public void CreateAccountRefusals(string user, string password, string email, string message)
+    {
+        MoralisStore.AddUser("taken", "x");
+        var ui = Login();
+        Type(ui, user, password, email);
+        ui.createAccountBtn.onClick.Invoke();
+        EngineHost.Run(1f);
+        Assert.Equal(message, Message(ui));
+        Assert.Equal("Login", Scene());
+    }
+
+    [Fact]
+    public void PasswordLoginLaunchesLinkedAccount()
+    {
+        MoralisStore.AddUser("bob", "pw", "bob@example.com", "0xB0B");
+        var ui = Login();
+        ui.showLoginWithPasswordContainerBtn.onClick.Invoke();
+        Type(ui, "bob", "pw");
+        ui.loginWithPasswordBtn.onClick.Invoke();
+        Assert.Equal("Login Successful", Message(ui));
+        Assert.Equal("bob", LobbyPlayer().displayName);
+    }
+
+    [Fact]
+    public void WrongPasswordRefusedAndEyeTogglesBothFields()
+    {
+        MoralisStore.AddUser("bob", "pw");
+        var ui = Login();
+        Type(ui, "bob", "nope");
+        ui.loginWithPasswordBtn.onClick.Invoke();
+        EngineHost.Run(1f);
+        Assert.Equal("Incorrect Username or Password.", Message(ui));
+        Assert.Equal("Login", Scene());
+
+        Field(ui, "createPasswordInput").contentType = Field(ui, "loginPasswordInput").contentType = TMP_InputField.ContentType.Password;
+        ui.passwordEyeBtn.onClick.Invoke();
+        Assert.Equal(TMP_InputField.ContentType.Standard, Field(ui, "createPasswordInput").contentType);
+        Assert.Equal(TMP_InputField.ContentType.Standard, Field(ui, "loginPasswordInput").contentType);
+        ui.passwordEyeBtn.onClick.Invoke();
+        Assert.Equal(TMP_InputField.ContentType.Password, Field(ui, "loginPasswordInput").contentType);
+    }
+
+    [Fact]
+    public void UnlinkedAccountIsOfferedTheLinkAndNoLaunches()
+    {
+        MoralisStore.AddUser("bob", "pw");
+        var ui = Login();
+        Type(ui, "bob", "pw");
+        ui.loginWithPasswordBtn.onClick.Invoke();
+        Assert.True(Shown(ui, "linkWalletContainer"));
+        ui.noLinkWalletBtn.onClick.Invoke();
+        Assert.Equal("bob", LobbyPlayer().displayName);
+    }
+
+    [Fact]
+    public void EmailButtonOpensLoginPageThatLaunches()
+    {
+        MoralisStore.AddUser("carol", "pw", "carol@example.com", "0xCA");
+        var ui = Login();
+        ui.loginWithEmailBtn.onClick.Invoke();
+        Assert.True(Shown(ui, "EmailLoginFlow") && Shown(ui, "loginWithPasswordContainer"));
+        Assert.False(Shown(ui, "QRLoginFlow") || Shown(ui, "GuestLoginFlow"));
+        Type(ui, "carol", "pw");
+        ui.loginWithPasswordBtn.onClick.Invoke();
+        Assert.Equal("carol", LobbyPlayer().displayName);
+    }
+
+    [Fact]
+    public void WalletButtonSignsInAndLaunches()
+    {
+        var ui = Login();
+        ui.loginWithWalletBtn.onClick.Invoke();
+        Assert.True(Shown(ui, "web3QRContainer"));
+        AuthenticationKit.WalletAddress = "0xABC";
+        Assert.Equal("0xabc", LobbyPlayer().displayName);
+    }
+
+    [Theory]
+    [InlineData(RuntimePlatform.Android, "web3AndroidContainer")]
+    [InlineData(RuntimePlatform.IPhonePlayer, "web3IOSContainer")]
+    public void WalletPageFollowsPlatform(RuntimePlatform platform, string page)
+    {
+        EngineHost.Platform = platform;
+        var ui = Login();
+        ui.loginBtn.onClick.Invoke();
+        Assert.True(Shown(ui, page));
+        Assert.False(Shown(ui, "web3QRContainer"));
+    }
+
+    [Fact]
+    public void LinkingFinishesThroughUserLinkThenLaunches()
+    {
+        MoralisStore.AddUser("bob", "pw", "bob@example.com");
+        var ui = Login();
+        Type(ui, "bob", "pw");
+        ui.loginWithPasswordBtn.onClick.Invoke();
+        ui.yesLinkWalletBtn.onClick.Invoke();
+        AuthenticationKit.WalletAddress = "0xB0B";
+        Assert.Contains("User_Link", MoralisStore.CloudCalls);
+        Assert.Equal("bob", LobbyPlayer().displayName);
+        Assert.Equal("0xb0b", StoredUser("bob").ethAddress);
+        Assert.Null(StoredUser("0xb0b"));
+    }
+
+    [Fact]
+    public void CreateWithWalletUsesTypedDetailsAfterSignIn()
+    {
+        var ui = Login();
+        Type(ui, "dave", "pw", "dave@example.com");
+        ui.createWithWalletBtn.onClick.Invoke();
+        AuthenticationKit.WalletAddress = "0xDA";
+        Assert.Equal("dave", LobbyPlayer().displayName);
+        var stored = StoredUser("dave");
+        Assert.Equal(("dave@example.com", "0xda"), (stored.email, stored.ethAddress));
+    }
+
+    [Theory]
+    [InlineData("erin@example.com", "Account recovery email sent")]
+    [InlineData("nobody@example.com", "No user found with email nobody@example.com.")]
+    public void ResetPasswordRequestsRecoveryEmail(string email, string message)
+    {
+        MoralisStore.AddUser("erin", "pw", "erin@example.com");
+        var ui = Login();
+        Field(ui, "createEmailInput").text = email;
+        ui.ResetPasswordBtnPressed();
+        EngineHost.Frame();
+        Assert.Equal(message, Message(ui));
+        Assert.Equal(message.StartsWith("Account") ? 1 : 0, MoralisStore.PasswordResetEmails.Count);
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void LogoutAndQuitFromLoginPageAndSettings()
+    {
+        MoralisStore.AddUser("bob", "pw", null, "0xB0B");
+        var ui = Login();
+        Type(ui, "bob", "pw");
+        ui.loginWithPasswordBtn.onClick.Invoke();
+        ui.LoginPage_LogoutWalletBtnPressed();
+        Assert.False(MoralisAppManager.Instance.IsLoggedIn());
+        Assert.False(EngineHost.QuitRequested);
+
+        ui.loginWithPasswordBtn.onClick.Invoke();
+        LobbyPlayer();
+        Assert.True(MoralisAppManager.Instance.IsLoggedIn());
+        SettingsUI.Instance.logoutBtn.onClick.Invoke();
+        EngineHost.Frame();
+        Assert.False(MoralisAppManager.Instance.IsLoggedIn());
+        Assert.Null(MoralisStore.CurrentUser);
+        Assert.True(EngineHost.QuitRequested);
     }
 }
