@@ -149,7 +149,7 @@ public class Lobby : SceneScript {
 			startingBackground.DOFade(0, 3f).SetEase(Ease.OutQuad);
 		}
 
-		startingBackground.color = new Color(255, 255, 255, 255);
+		startingBackground.color = new Color(1, 1, 1, 1);
 		float delayTime = 0.35f;
 		if (instantLoadingForTesting) {
 			delayTime = 0.05f;

@@ -385,9 +385,9 @@ public class SettingsUI : UIBase
         miscTabLineFocus.SetActive(false);
         
         qualityTabTxt.color = new Color(0, 0, 0);
-        audioTabTxt.color = new Color(190, 180, 180);
-        controlsTabTxt.color = new Color(190, 180, 180);
-        miscTabTxt.color = new Color(190, 180, 180);
+        audioTabTxt.color = new Color32(190, 180, 180, 255);
+        controlsTabTxt.color = new Color32(190, 180, 180, 255);
+        miscTabTxt.color = new Color32(190, 180, 180, 255);
 
         // Forces TextMeshPro to redraw with the new colour straight away.
         qualityTabTxt.SetAllDirty();
@@ -408,10 +408,10 @@ public class SettingsUI : UIBase
         controlsTabLineFocus.SetActive(false);
         miscTabLineFocus.SetActive(false);
         
-        qualityTabTxt.color = new Color(190, 180, 180);
+        qualityTabTxt.color = new Color32(190, 180, 180, 255);
         audioTabTxt.color = new Color(0, 0, 0);
-        controlsTabTxt.color = new Color(190, 180, 180);
-        miscTabTxt.color = new Color(190, 180, 180);
+        controlsTabTxt.color = new Color32(190, 180, 180, 255);
+        miscTabTxt.color = new Color32(190, 180, 180, 255);
 
         qualityTabTxt.SetAllDirty();
         audioTabTxt.SetAllDirty();
@@ -431,10 +431,10 @@ public class SettingsUI : UIBase
         controlsTabLineFocus.SetActive(true);
         miscTabLineFocus.SetActive(false);
         
-        qualityTabTxt.color = new Color(190, 180, 180);
-        audioTabTxt.color = new Color(190, 180, 180);
+        qualityTabTxt.color = new Color32(190, 180, 180, 255);
+        audioTabTxt.color = new Color32(190, 180, 180, 255);
         controlsTabTxt.color = new Color(0, 0, 0);
-        miscTabTxt.color = new Color(190, 180, 180);
+        miscTabTxt.color = new Color32(190, 180, 180, 255);
 
         qualityTabTxt.SetAllDirty();
         audioTabTxt.SetAllDirty();
@@ -454,9 +454,9 @@ public class SettingsUI : UIBase
         controlsTabLineFocus.SetActive(false);
         miscTabLineFocus.SetActive(true);
         
-        qualityTabTxt.color = new Color(190, 180, 180);
-        audioTabTxt.color = new Color(190, 180, 180);
-        controlsTabTxt.color = new Color(190, 180, 180);
+        qualityTabTxt.color = new Color32(190, 180, 180, 255);
+        audioTabTxt.color = new Color32(190, 180, 180, 255);
+        controlsTabTxt.color = new Color32(190, 180, 180, 255);
         miscTabTxt.color = new Color(0, 0, 0);
 
         qualityTabTxt.SetAllDirty();
