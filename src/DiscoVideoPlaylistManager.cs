@@ -4,6 +4,7 @@ using Mirror;
 using System.Linq;
 using Vuplex.WebView;
 using System.Threading.Tasks;
+using System.IO;
 [Serializable]
 public class PlaylistItem
 {
@@ -98,10 +99,31 @@ public class DiscoVideoPlaylistManager : NetworkBehaviour
         
     }
 
+    public override void OnStartServer()
+    {
+        playlistDB.AddRange(JsonUtility.FromJson<JsonableListWrapper<PlaylistItem>>(File.ReadAllText(Application.streamingAssetsPath + "/DiscoPlaylist.json")).list);
+    }
+
     [Command(requiresAuthority = false)]
     public async void CmdAddPlaylist(PlaylistItem item, NetworkConnectionToClient sender = null)
     {
-
+        if (playlist.Any(queued => queued.name == item.name))
+        {
+            OnServerErrorMessage(item.name + " is already on the playlist");
+            return;
+        }
+        playlist.Add(item);
+        // The first item queued starts playing; the rest wait their turn in the loop below.
+        if (playlist.Count() > 1)
+        {
+            return;
+        }
+        while (playlist.Count() > 0)
+        {
+            OnChangeVideo(playlist[0].name, playlist[0].url);
+            await Task.Delay(playlist[0].duration * 1000);
+            playlist.RemoveAt(0);
+        }
     }
 
 
@@ -116,7 +138,7 @@ public class DiscoVideoPlaylistManager : NetworkBehaviour
         if (Input.GetKeyDown(KeyCode.Alpha1))
         {
             Debug.Log("Adding Random Playlist");
-            CmdAddPlaylist( playlistDB[UnityEngine.Random.Range(0, playlistDB.Count() - 1)] );
+            CmdAddPlaylist( playlistDB[UnityEngine.Random.Range(0, playlistDB.Count())] );
         }
     }
 }

@@ -45,7 +45,7 @@ public class JukeBoxUI : MonoBehaviour
         nextSongIndex = Random.Range(0, playlist.waveFile.Count);
         nextSong.text = playlist.waveFile[nextSongIndex].name;
 
-        SettingsUI.Instance.LoadAudioSettings();
+        SettingsUI.Instance.Init();
 
         if (!string.IsNullOrEmpty(startingClipName))
         {

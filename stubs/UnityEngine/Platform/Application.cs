@@ -29,6 +29,8 @@ namespace UnityEngine
         public static string version => Version;
         public static int targetFrameRate { get; set; } = -1;
         public static string dataPath => Path.Combine(Directory.GetCurrentDirectory(), "Data").Replace('\\', '/');
+        // The files shipped with the build: Data/ beside the program.
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "Data").Replace('\\', '/');
 
         // Records the request; the host decides what to do with it. The process keeps running.
         public static void Quit() { QuitRequested = true; }
