@@ -78,7 +78,7 @@ public class DiscoScreen : MonoBehaviour
 		        $('video').css('z-index', 99999)
             }
 
-            if ( $('#movie_player')[0] != 'undefined' && $('#movie_player')[0].isMuted() )
+            if ( typeof $('#movie_player')[0] != 'undefined' && $('#movie_player')[0].isMuted() )
             {
                 $('#movie_player')[0].unMute()
             }

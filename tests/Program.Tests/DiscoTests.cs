@@ -1,0 +1,154 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Vuplex.WebView;
+using Xunit;
+
+public class DiscoTests : GameTest
+{
+    static Collider Body(Player player) => player.transform.Find("CharacterTriggerCollider").GetComponent<Collider>();
+    static string ScreenUrl => DiscoScreen.Instance.webviewPrefab.WebView.Url;
+
+    // Walks up to DJ Kong and presses F: the dialog opens.
+    static NPCDiscoDJ TalkToDJ(Player player)
+    {
+        var dj = NPCDiscoDJ.Instance;
+        EngineHost.TriggerEnter(dj.GetComponentInChildren<NPCColliderHandler>().GetComponent<Collider>(), Body(player));
+        EngineHost.SetKey(KeyCode.F, true);
+        EngineHost.Frame();
+        EngineHost.SetKey(KeyCode.F, false);
+        EngineHost.Frame();
+        return dj;
+    }
+
+    static DJPlaylistUIItem[] OpenPlaylist(NPCDiscoDJ dj)
+    {
+        dj.Get<Button>("addToPlaylistBtn").onClick.Invoke();
+        EngineHost.Frame();
+        return dj.Get<GameObject>("DJAddPlaylistItemContainer").GetComponentsInChildren<DJPlaylistUIItem>();
+    }
+
+    [Fact]
+    public void HeroShowsWithItsEffectsWhileACharacterStandsInItsTrigger()
+    {
+        var player = Host("HallOfHeroes");
+        var trigger = GameObject.Find("HeroTrigger1").GetComponent<HallOfHeroesColliderHandler>();
+        var hero = trigger.heroAnim.gameObject;
+        Assert.False(hero.activeSelf);
+        EngineHost.TriggerEnter(trigger.GetComponent<Collider>(), new GameObject("Crate").AddComponent<BoxCollider>());
+        Assert.False(hero.activeSelf);
+
+        EngineHost.TriggerEnter(trigger.GetComponent<Collider>(), Body(player));
+        Assert.True(hero.activeSelf);
+        Assert.True(HallOfHeroes.Instance.enterVFX.activeSelf);
+        Assert.Equal(hero.transform.position, HallOfHeroes.Instance.enterVFX.transform.position);
+
+        EngineHost.TriggerExit(trigger.GetComponent<Collider>(), Body(player));
+        Assert.False(hero.activeSelf);
+        Assert.Equal(hero.transform.position, HallOfHeroes.Instance.exitVFX.transform.position);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PaidPlaylistRequestFromTheDJPlaysOnTheVideoScreen()
+    {
+        var player = Host("Disco");
+        player.currentTicketsCount = 5;
+        var dj = TalkToDJ(player);
+        Assert.True(dj.Get<GameObject>("interactionContainerUI").activeSelf);
+        Assert.Equal("Whats your jam?", dj.Get<TextMeshProUGUI>("DJDialogText").text);
+
+        var rows = OpenPlaylist(dj);
+        Assert.Equal(new[] { "Taro Funk", "Doge Disco", "Hammer Time" }, rows.Select(r => r.contentText.text));
+        rows[1].addItemBtn.onClick.Invoke();
+        EngineHost.Run(4f);
+        Assert.Equal("https://video.sylatia.example/doge-disco", ScreenUrl);
+        var queue = dj.Get<GameObject>("genericPlaylistItemContainer").GetComponentsInChildren<GenericUIItem>();
+        Assert.Equal("Doge Disco", Assert.Single(queue).contentText.text);
+
+        dj.Get<Button>("closeBtn").onClick.Invoke();
+        Assert.False(dj.Get<GameObject>("interactionContainerUI").activeSelf);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PlaylistRequestRefusesAQueuedSongAndAnEmptyWallet()
+    {
+        var player = Host("Disco");
+        player.currentTicketsCount = 5;
+        var dj = TalkToDJ(player);
+        OpenPlaylist(dj)[0].addItemBtn.onClick.Invoke();
+        EngineHost.Run(4f);
+        OpenPlaylist(dj)[0].addItemBtn.onClick.Invoke();
+        Assert.Equal("Song is already on the playlist", GameMessageUI.Instance.Get<TextMeshProUGUI>("text").text);
+
+        player.currentTicketsCount = 0;
+        OpenPlaylist(dj)[2].addItemBtn.onClick.Invoke();
+        EngineHost.Run(4f);
+        Assert.False(dj.Get<GameObject>("interactionContainerUI").activeSelf);
+        Assert.Equal("No dough, no show bro", dj.Get<ChatBubble>("chatBubble").Text.text);
+        Assert.Equal("Taro Funk", Assert.Single(DiscoVideoPlaylistManager.Instance.playlist).name);
+    }
+
+    [Fact]
+    public void ServerQueuePlaysEachItemForItsDurationAndRefusesOneAlreadyQueued()
+    {
+        Host("Disco");
+        var manager = DiscoVideoPlaylistManager.Instance;
+        manager.CmdAddPlaylist(new PlaylistItem { name = "A", url = "https://a.sylatia.example", duration = 1 });
+        manager.CmdAddPlaylist(new PlaylistItem { name = "B", url = "https://b.sylatia.example", duration = 1 });
+        manager.CmdAddPlaylist(new PlaylistItem { name = "A", url = "https://a.sylatia.example", duration = 1 });
+        Assert.True(Logged("A is already on the playlist"));
+        Assert.Equal(new[] { "A", "B" }, manager.playlist.Select(p => p.name));
+        EngineHost.Run(0.5f);
+        Assert.Equal("https://a.sylatia.example", ScreenUrl);
+
+        EngineHost.RunRealtime(1.5f);
+        Assert.Equal("https://b.sylatia.example", ScreenUrl);
+        Assert.Equal("B", Assert.Single(manager.playlist).name);
+        EngineHost.RunRealtime(1.5f);
+        Assert.Empty(manager.playlist);
+    }
+
+    [Fact]
+    public void ShockwaveShowsForATicketElseNoDough()
+    {
+        var player = Host("Disco");
+        player.currentTicketsCount = 1;
+        var dj = TalkToDJ(player);
+        dj.Get<Button>("sendShockWaveBtn").onClick.Invoke();
+        Assert.False(dj.Get<GameObject>("interactionContainerUI").activeSelf);
+        SceneScript.Instance.HandleNetworkedSceneEvent(player.netIdentity, "TriggerDJShockwave");
+        var state = dj.Get<Animator>("animator").GetCurrentAnimatorStateInfo(0);
+        Assert.True(state.IsName("Gorila_Pose_1") || state.IsName("Gorila_Pose_2"));
+        var bubble = dj.Get<ChatBubble>("chatBubble");
+        Assert.NotEqual("No dough, no show, bro", bubble.Text.text);
+        Assert.NotEmpty(bubble.Text.text);
+
+        player.currentTicketsCount = 0;
+        SceneScript.Instance.HandleNetworkedSceneEvent(player.netIdentity, "TriggerDJShockwave");
+        Assert.Equal("No dough, no show, bro", bubble.Text.text);
+    }
+
+    [Fact]
+    public void JukeboxHasAButtonPerSongAndPlaysTheQueuedOneNext()
+    {
+        Host("Disco");
+        var jukebox = SceneScript.Instance.Get<JukeBoxUI>("jukeBoxUI");
+        jukebox.gameObject.SetActive(true);
+        var buttons = jukebox.songButtonContainer.GetComponentsInChildren<JukeBoxSongBtn>();
+        Assert.Equal(jukebox.playlist.waveFile.Select(c => c.name), buttons.Select(b => b.songTxt.text));
+        var source = jukebox.playlist.GetComponent<AudioSource>();
+        Assert.Equal(jukebox.nowPlaying.text, source.clip.name);
+
+        var playing = source.clip;
+        var queued = buttons.First(b => b.songTxt.text != playing.name);
+        queued.ButtonPressed();
+        Assert.Equal(queued.songTxt.text, jukebox.nextSong.text);
+        Assert.True(EngineHost.RunUntil(() => source.clip != playing, playing.length));
+        Assert.Equal(queued.songTxt.text, source.clip.name);
+        Assert.Equal(queued.songTxt.text, jukebox.nowPlaying.text);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+}
