@@ -125,6 +125,10 @@ public class CarnivalGame : MonoBehaviour
     {
     }
 
+    public virtual void HammerHitEnd()
+    {
+    }
+
     /// <summary>
     /// Empty param means a plain area enter; subclasses pass named events such as pops through the
     /// same entry.

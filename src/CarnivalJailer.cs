@@ -100,6 +100,7 @@ public class CarnivalJailer : CarnivalGame
     public override void CancelBtnPressed()
     {
         base.CancelBtnPressed();
+        Carnival.Instance.isCurrentlyInGame = false;
         highStrikeHammer.gameObject.SetActive(false);
         StopIndicator();
         ControlsController.Instance.EnableDisableAllPlayerMovementInput(true);
@@ -131,6 +132,7 @@ public class CarnivalJailer : CarnivalGame
     public void GameStart()
     {
         gameStarted = true;
+        Carnival.Instance.isCurrentlyInGame = true;
         highStrikeHammer.resetHammer();
         winLoseText.SetText("");
         ResetAndLoopIndicator();
@@ -168,7 +170,7 @@ public class CarnivalJailer : CarnivalGame
         hitBtn.enabled = false; //prevent player from spamming the hit button which will result in weird behaviour
     }
 
-    public void HammerHitEnd()
+    public override void HammerHitEnd()
     {
         // Stopped first so the height read below is the one at the moment the hammer animation
         // ends, not when the button was tapped.

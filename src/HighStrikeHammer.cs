@@ -1,12 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Hammer visual shared by the high striker game; its animation event ends the hit.
+/// Hammer visual of a high striker booth; its animation event ends the hit.
 /// </summary>
 public class HighStrikeHammer : MonoBehaviour
 {
     [SerializeField] public Animator hammerAnim;
     [SerializeField] public GameObject hitVFX;
+    [SerializeField] public CarnivalGame carnivalGame; // the booth this hammer belongs to
 
     // Start is called before the first frame update
     void Start()
@@ -22,12 +23,11 @@ public class HighStrikeHammer : MonoBehaviour
     }
 
     /// <summary>
-    /// Called from the hammer animation's event; it always reports to HighStriker.Instance, never
-    /// to CarnivalJailer.
+    /// Called from the hammer animation's event; it reports to the booth the hammer belongs to.
     /// </summary>
     public void HammerAnimationEnd()
     {
-        HighStriker.Instance.HammerHitEnd();
+        carnivalGame.HammerHitEnd();
         hitVFX.SetActive(false);
         // Toggled off then on so the hit effect replays on every strike.
         hitVFX.SetActive(true);

@@ -34,8 +34,7 @@ public class HighStriker : CarnivalGame
     {
         get
         {
-            // Lazily found on first access and cached; HighStrikeHammer relies on this to report
-            // hits.
+            // Lazily found on first access and cached.
             if (instance == null) //if no instance, find one
             {
                 instance = FindObjectOfType(typeof(HighStriker)) as HighStriker;
@@ -99,6 +98,7 @@ public class HighStriker : CarnivalGame
     public override void CancelBtnPressed()
     {
         base.CancelBtnPressed();
+        Carnival.Instance.isCurrentlyInGame = false;
         highStrikeHammer.gameObject.SetActive(false);
         StopIndicator();
         ControlsController.Instance.EnableDisableAllPlayerMovementInput(true);
@@ -128,6 +128,7 @@ public class HighStriker : CarnivalGame
     public void GameStart()
     {
         gameStarted = true;
+        Carnival.Instance.isCurrentlyInGame = true;
         highStrikeHammer.resetHammer();
         winLoseText.SetText("");
         ResetAndLoopIndicator();
@@ -161,7 +162,7 @@ public class HighStriker : CarnivalGame
         hitBtn.enabled = false; //prevent player from spamming the hit button which will result in weird behaviour
     }
 
-    public void HammerHitEnd()
+    public override void HammerHitEnd()
     {
         // Freezes the indicator first so the hit is judged at the height where the animation
         // ended.

@@ -95,6 +95,7 @@ public class TapACat : CarnivalGame
     public override void CancelBtnPressed()
     {
         base.CancelBtnPressed();
+        Carnival.Instance.isCurrentlyInGame = false;
         SceneScript.Instance.PlayOriginalBGM();
         TapDetectionEnabled = false;
     }
@@ -119,6 +120,7 @@ public class TapACat : CarnivalGame
         tapsSuccessCount = 0;
         tapCountTxt.SetText($"{tapsSuccessCount}");
         gameStarted = true;
+        Carnival.Instance.isCurrentlyInGame = true;
         RefillHearts();
         TapDetectionEnabled = true;
         

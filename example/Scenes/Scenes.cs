@@ -19,10 +19,12 @@ public static partial class Scenes
         EngineHost.RegisterScene("CharacterTest", CharacterTest);
     }
 
-    // Loads a scene as the game does and runs the frame that builds it.
+    // Loads a scene as the game does and runs the frame that builds it and the one where its objects start,
+    // as they have before any player joins.
     public static void Load(string name)
     {
         SceneManager.LoadScene(name);
+        EngineHost.Frame();
         EngineHost.Frame();
     }
 

@@ -38,13 +38,21 @@ namespace UnityEngine
 
         public void Play(string stateName)
         {
+            AnimationClip found = null;
+            if (runtimeAnimatorController != null)
+                foreach (var clip in runtimeAnimatorController.animationClips)
+                    if (clip != null && clip.name == stateName) found = clip;
+            // A controller built from clips lists its states: a name not among them is not found, as the engine
+            // warns, and the animator keeps playing what it played.
+            if (found == null && runtimeAnimatorController != null && runtimeAnimatorController.animationClips.Length > 0)
+            {
+                Debug.LogWarning("Animator.GotoState: State could not be found: " + stateName);
+                return;
+            }
             state = stateName;
             stateTime = 0f;
             playStart = Time.time;
-            stateClip = null;
-            if (runtimeAnimatorController != null)
-                foreach (var clip in runtimeAnimatorController.animationClips)
-                    if (clip != null && clip.name == stateName) stateClip = clip;
+            stateClip = found;
             if (stateClip != null && stateClip.events.Length > 0)
             {
                 lock (ticking) if (!ticking.Contains(this)) ticking.Add(this);
