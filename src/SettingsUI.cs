@@ -712,8 +712,8 @@ public class SettingsUI : UIBase
         foreach (GameObject sfx in sfxList)
         {
             sfx.GetComponent<AudioSource>().volume = SFXVolSlider.value;
-            PlayerPrefs.SetFloat("SFXVolSlider", SFXVolSlider.value);
         }
+        PlayerPrefs.SetFloat("SFXVolSlider", SFXVolSlider.value);
         
         if (SFXVolSlider.value <= 0)
         {

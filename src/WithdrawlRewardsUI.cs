@@ -87,7 +87,6 @@ public class WithdrawlRewardsUI : UIBase
 
         yield return new WaitForSeconds(1);
 
-        // Without a stored cooldown the button stays hidden, as Start left it.
         if (PlayerPrefs.HasKey("WithdrawlRefreshEndTime"))
         {
             // The countdown only advances while the panel is visible, so closed time does not
@@ -97,9 +96,7 @@ public class WithdrawlRewardsUI : UIBase
                 long.TryParse(PlayerPrefs.GetString("WithdrawlRefreshEndTime"), out long ticks);
                 var _timeLeft = new TimeSpan(ticks);
 
-                // Days are ignored here; a full day reads as 00:00:00 on hours, minutes and
-                // seconds, so a freshly set one-day span ends the cooldown immediately.
-                if (_timeLeft.Hours <= 0 && _timeLeft.Minutes <= 0 && _timeLeft.Seconds <= 0)
+                if (_timeLeft.Days <= 0 && _timeLeft.Hours <= 0 && _timeLeft.Minutes <= 0 && _timeLeft.Seconds <= 0)
                 {
                     countdown.SetText("");
                     withdrawlBtn.gameObject.SetActive(true);
@@ -123,7 +120,7 @@ public class WithdrawlRewardsUI : UIBase
         }
         else
         {
-            yield break;
+            withdrawlBtn.gameObject.SetActive(true);
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for Dissonance (voice chat): a plain state holder. DissonanceComms keeps mute, remote voice volume and
-// the voice state of each tracked player (IsSpeaking is set by the host); triggers hold their settings.
+// the voice state of each tracked player (IsSpeaking is set by the host); a broadcast trigger tells whether it transmits.
 // No audio is captured or played. Not the vendor's code.
 using System.Collections.Generic;
 using UnityEngine;
@@ -53,11 +53,32 @@ namespace Dissonance
         }
     }
 
+    // Transmits the local voice (no microphone here: voice activation counts as speaking) unless muted. With
+    // UseColliderTrigger only while the local player's collider is inside this object's trigger; ChannelType Self
+    // sends to the player on this object, so a trigger on the local player sends nowhere.
     public class VoiceBroadcastTrigger : MonoBehaviour
     {
+        int localInside;
+
         public CommTriggerTarget ChannelType { get; set; }
         public CommActivationMode Mode { get; set; }
         public bool UseColliderTrigger { get; set; }
         public bool BroadcastPosition { get; set; }
+
+        public bool IsTransmitting
+        {
+            get
+            {
+                var comms = FindObjectOfType<DissonanceComms>();
+                var self = GetComponent<IDissonancePlayer>();
+                if (Mode == CommActivationMode.None || comms == null || comms.IsMuted) return false;
+                if (ChannelType == CommTriggerTarget.Self && (self == null || self.Type == NetworkPlayerType.Local)) return false;
+                return !UseColliderTrigger || localInside > 0;
+            }
+        }
+
+        static bool IsLocal(Collider c) => c.GetComponent<IDissonancePlayer>() is IDissonancePlayer p && p.Type == NetworkPlayerType.Local;
+        void OnTriggerEnter(Collider other) { if (IsLocal(other)) localInside++; }
+        void OnTriggerExit(Collider other) { if (IsLocal(other) && localInside > 0) localInside--; }
     }
 }
