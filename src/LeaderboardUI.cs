@@ -192,14 +192,15 @@ public class LeaderboardUI : UIBase
 
     public void LeaderBoardPlayerGameDataRecieved(string game, uint numTickets)
     {
+        currentTicketsEarned.SetText(numTickets.ToString());
     }
 
     public void LeaderBoardGameDataRecieved(List<Game_Leaderboard_Client> gameLeaderboard)
     {
         Debug.Log("LeaderBoardGameDataRecieved " + gameLeaderboard.Count);
 
-        // The first entry's game names the board, so an empty list throws here.
-        CleanCurrentLeaderboardUI(gameLeaderboard[0].game);
+        // The first entry's game names the board; an empty list is named by the board requested.
+        CleanCurrentLeaderboardUI(gameLeaderboard.Count > 0 ? gameLeaderboard[0].game : currentLeaderboardView);
 
         for (int i = 0; i < gameLeaderboard.Count; i++)
         {
@@ -284,13 +285,13 @@ public class LeaderboardUI : UIBase
     void HandleLeaderboardBtnPressed(string gameName)
     {
         ShowLeaderBoardData();
+        // Remembered so ShowHide and the previous-season toggle can reload the same board.
+        currentLeaderboardView = gameName;
 
         // The rows arrive later through LeaderBoardGameDataRecieved, not as a return value here.
         SceneScript.Instance.localPlayer.GetGameLeaderboard(SceneScript.Instance.localPlayer.netIdentity, leaderboardRankMax, gameName);
         
         SceneScript.Instance.localPlayer.GetUserLeaderboardScore(SceneScript.Instance.localPlayer.netIdentity, gameName);
-        // Remembered so ShowHide and the previous-season toggle can reload the same board.
-        currentLeaderboardView = gameName;
     }
 
     private const int leaderboardRankMax = 1000;

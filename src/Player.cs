@@ -23,6 +23,8 @@ using QRCoder;
 using UnityEngine.UI.Extensions;
 
 using System;
+using System.Threading.Tasks;
+using ServerScripts;
 
 [RequireComponent(typeof(NetworkIdentity))]
 [RequireComponent(typeof(SmoothSyncMirror))]
@@ -438,10 +440,12 @@ public class Player : MirrorIgnorancePlayer
     [Command]
     void UpdatePlayerAvatar(NetworkIdentity identity, int index)
     {
+        NetworkManagerCustom.Instance.ReplacePlayer(identity.connectionToClient, NetworkManagerCustom.Instance.playerNFTPrefabs[index]);
     }
     [Command]
     void PlayAnimationFromClientObj(NetworkIdentity identity, string animName, bool isIncludeSelf)
     {
+        Rpc_UpdateIdentityAnimation(identity, animName, isIncludeSelf);
     }
 
     [ClientRpc]
@@ -484,6 +488,7 @@ public class Player : MirrorIgnorancePlayer
     [Command]
     void SendCharDataToServer(NetworkIdentity identity, CharacterCreationDetails charDetails)
     {
+        Rpc_UpdateIdentityLooks(identity, charDetails);
     }
     [ClientRpc]
     void Rpc_UpdateIdentityLooks(NetworkIdentity identity, CharacterCreationDetails charDetails)
@@ -496,15 +501,40 @@ public class Player : MirrorIgnorancePlayer
     [Command]
     public void PlayerTrySpinServerWheel(NetworkIdentity identity)
     {
+        IsWheelSpinable(identity.GetComponent<Player>());
     }
 
     async void IsWheelSpinable(Player in_player)
     {
+        Game_PlayerData playerData = await ServerGetPlayerData(in_player.userId, in_player.displayName);
+        if (DateTime.UtcNow - playerData.lastWheelSpinTime < TimeSpan.FromHours(24))
+        {
+            Target_ShowClientMessage(in_player.connectionToClient, "You can spin the Daily Bonus Wheel once every 24 hours.");
+            return;
+        }
+        playerData.lastWheelSpinTime = DateTime.UtcNow;
+        await playerData.SaveAsync();
+        Rpc_SpinWheelVisually(in_player.netIdentity, UnityEngine.Random.Range(0, SpinWheelManager.Instance.ItemCount));
+    }
+
+    // The player's record, created on first use.
+    async Task<Game_PlayerData> ServerGetPlayerData(string userId, string username)
+    {
+        Game_PlayerData playerData = await (await MoralisUnity.Moralis.Query<Game_PlayerData>()).WhereEqualTo("userId", userId).FirstAsync();
+        if (playerData == null)
+        {
+            playerData = MoralisUnity.Moralis.Create<Game_PlayerData>();
+            playerData.userId = userId;
+            playerData.username = username;
+            await playerData.SaveAsync();
+        }
+        return playerData;
     }
 
     [Command]
     public void SendSceneEvent(NetworkIdentity identity, string eventName)
     {
+        Rpc_HandleSceneEvent(identity, eventName);
     }
 
     [ClientRpc]
@@ -516,6 +546,7 @@ public class Player : MirrorIgnorancePlayer
     [Command]
     public void Announcement(string message)
     {
+        Rpc_ShowAnnoucementMessage(message);
     }
 
     [ClientRpc]
@@ -544,19 +575,38 @@ public class Player : MirrorIgnorancePlayer
     [Command]
     public void GrantTickets(NetworkIdentity identity, uint ticketNum, string source)
     {
+        Player player = identity.GetComponent<Player>();
+        if (!DetectCheat(identity, player.userId, source, ticketNum))
+            ServerAddTicketsToPlayer(player, ticketNum, source);
     }
 
     async void ServerAddTicketsToPlayer(Player in_player, uint ticketNum, string source)
     {
+        Game_PlayerData playerData = await ServerGetPlayerData(in_player.userId, in_player.displayName);
+        playerData.tickets += ticketNum;
+        await playerData.SaveAsync();
+        Target_SetClientTickets(in_player.connectionToClient, playerData.tickets, source);
     }
 
     [Command]
     public void SpendTickets(NetworkIdentity identity, uint ticketNum, string source)
     {
+        ServerRemoveTicketsFromPlayer(identity.GetComponent<Player>(), ticketNum, source);
     }
 
     async void ServerRemoveTicketsFromPlayer(Player in_player, uint ticketNum, string source)
     {
+        Game_PlayerData playerData = await ServerGetPlayerData(in_player.userId, in_player.displayName);
+        playerData.tickets = playerData.tickets > ticketNum ? playerData.tickets - ticketNum : 0;
+        await playerData.SaveAsync();
+        Target_SetClientTickets(in_player.connectionToClient, playerData.tickets, source);
+    }
+
+    async void ServerSetCheater(string userId)
+    {
+        Game_PlayerData playerData = await ServerGetPlayerData(userId, null);
+        playerData.isCheater = true;
+        await playerData.SaveAsync();
     }
 
     bool DetectCheat(NetworkIdentity identity, string userID, string source, uint ticketNum)
@@ -564,7 +614,7 @@ public class Player : MirrorIgnorancePlayer
         bool cheatFound = false;
         switch (source)
         {
-            case "wheel":
+            case "DailyBonusWheel":
                 if (ticketNum > 250)
                 {
                     Target_CheaterDetected(identity.connectionToClient);
@@ -604,7 +654,10 @@ public class Player : MirrorIgnorancePlayer
         }
 
         if (cheatFound)
+        {
             SceneScript.Instance.HandleCheater();
+            ServerSetCheater(userID);
+        }
 
         return cheatFound;
     }
@@ -612,47 +665,81 @@ public class Player : MirrorIgnorancePlayer
     [Command]
     public void GetUpdatedPlayerTickets(NetworkIdentity identity)
     {
+        ServerGetPlayerTicketsCount(identity.GetComponent<Player>());
     }
 
     async void ServerGetPlayerTicketsCount(Player in_player)
     {
+        Game_PlayerData playerData = await ServerGetPlayerData(in_player.userId, in_player.displayName);
+        Target_SetClientTickets(in_player.connectionToClient, playerData.tickets, "");
     }
 
     [Command]
     public void AddLeaderboardScore(NetworkIdentity identity, string userId, string username, uint score, string game)
     {
+        ServerAddScoreToLeaderboard(userId, username, score, game);
     }
 
     async void ServerAddScoreToLeaderboard(string userId, string username, uint score, string game)
     {
+        uint season = await Game_LeaderboardHistory.GetLatestSeason();
+        foreach (string board in new[] { game, "SeasonTotalTickets" })
+        {
+            Game_LeaderboardHistory row = await ServerGetLeaderboardRow(userId, board, season);
+            if (row == null)
+            {
+                row = MoralisUnity.Moralis.Create<Game_LeaderboardHistory>();
+                row.userId = userId;
+                row.game = board;
+                row.season = season;
+            }
+            row.username = username;
+            row.score += score;
+            await row.SaveAsync();
+        }
+    }
+
+    async Task<Game_LeaderboardHistory> ServerGetLeaderboardRow(string userId, string game, uint season)
+    {
+        return await (await MoralisUnity.Moralis.Query<Game_LeaderboardHistory>()).WhereEqualTo("userId", userId).WhereEqualTo("game", game).WhereEqualTo("season", season).FirstAsync();
     }
 
     [Command]
     public void GetUserLeaderboardScore(NetworkIdentity identity, string game)
     {
+        ServerGetUserLeaderboardScore(identity, game);
     }
 
     async void ServerGetUserLeaderboardScore(NetworkIdentity identity, string game)
     {
+        Game_LeaderboardHistory row = await ServerGetLeaderboardRow(identity.GetComponent<Player>().userId, game, await Game_LeaderboardHistory.GetLatestSeason());
+        Target_SetClientGameLeaderboardScore(identity.connectionToClient, game, row != null ? row.score : 0);
     }
 
 
     [Command]
     public void GetGameLeaderboard(NetworkIdentity identity, int in_topX, string game)
     {
+        ServerGetGameLeaderboard(identity, in_topX, game);
     }
 
     async void ServerGetGameLeaderboard(NetworkIdentity identity, int in_topX, string game)
     {
+        IEnumerable<Game_LeaderboardHistory> rows = await Game_LeaderboardHistory.GetGameLeader(game, in_topX);
+        Target_SetClientGameLeaderboardTopX(identity.connectionToClient, rows.Select(r => new Game_Leaderboard_Client { score = r.score, userId = r.userId, username = r.username, game = r.game }).ToList());
     }
 
     [Command]
     public void GetTaroAmount(NetworkIdentity identity)
     {
+        ServerGetTaroAmount(identity);
     }
 
     async void ServerGetTaroAmount(NetworkIdentity identity)
     {
+        Player player = identity.GetComponent<Player>();
+        Game_PlayerData playerData = await ServerGetPlayerData(player.userId, player.displayName);
+        Target_GetTaroAmount(identity.connectionToClient, playerData.taro);
     }
 
     [TargetRpc]
@@ -664,19 +751,27 @@ public class Player : MirrorIgnorancePlayer
     [Command]
     public void CheckLastWheelSpinTime(NetworkIdentity identity)
     {
+        CheckLastWheelSpinTimeAsync(identity);
     }
 
     async void CheckLastWheelSpinTimeAsync(NetworkIdentity identity)
     {
+        Player player = identity.GetComponent<Player>();
+        Game_PlayerData playerData = await ServerGetPlayerData(player.userId, player.displayName);
+        Target_SetWheelSpinCountdown(identity.connectionToClient, (playerData.lastWheelSpinTime.AddHours(24) - DateTime.UtcNow).ToString());
     }
 
     [Command]
     public void CheckPlayerStatus(NetworkIdentity identity, string userId)
     {
+        CheckPlayerCheatStatus(identity, userId);
     }
 
     async void CheckPlayerCheatStatus(NetworkIdentity identity, string userId)
     {
+        Game_PlayerData playerData = await ServerGetPlayerData(userId, identity.GetComponent<Player>().displayName);
+        if (playerData.isCheater)
+            Target_HandleCheaterInScene(identity.connectionToClient);
     }
 
     [TargetRpc]

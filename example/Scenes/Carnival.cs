@@ -6,5 +6,7 @@ public static partial class Scenes
     static void Carnival()
     {
         GameScene<Carnival>("Carnival");
+        Add<SpinWheelManager>("SpinWheelManager");
+        Add<DailyBonusWheel>("DailyBonusWheel");
     }
 }

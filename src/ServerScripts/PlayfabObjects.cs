@@ -62,8 +62,8 @@ namespace ServerScripts
         {
             var query = await MoralisUnity.Moralis.Query<Game_LeaderboardHistory>();
             // The season is the highest across all rows whatever the game, so a game with no rows
-            // in that season returns an empty list.
-            var latestSeason = (await query.Limit(1).OrderByDescending("season").FirstAsync()).season;
+            // in that season returns an empty list; an empty history is season 1.
+            var latestSeason = (await query.Limit(1).OrderByDescending("season").FirstAsync())?.season ?? 1;
 
             // Highest scores first, at most count rows.
             return await query.Limit(count).OrderByDescending("score").WhereEqualTo("game", game).WhereEqualTo("season", latestSeason).FindAsync();
@@ -72,7 +72,7 @@ namespace ServerScripts
         public static async Task<uint> GetLatestSeason()
         {
             var query = await MoralisUnity.Moralis.Query<Game_LeaderboardHistory>();
-            return (await query.Limit(1).OrderByDescending("season").FirstAsync()).season;
+            return (await query.Limit(1).OrderByDescending("season").FirstAsync())?.season ?? 1;
         }
     }
 
@@ -124,6 +124,7 @@ namespace ServerScripts
         public string userId;
         public string username;
         public bool isCheater;
+        public DateTime lastWheelSpinTime;
     }
 
     public class Game_ServerEvents : SylatiaMoralisObject

@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Mirror;
+using MoralisUnity;
+using ServerScripts;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+// Player's server side in host mode: looks, avatar, animations, announcements and the economy over the Moralis records.
+public class PlayerTests : GameTest
+{
+    static Game_PlayerData Record(string userId = "guest") => MoralisStore.Rows<Game_PlayerData>().SingleOrDefault(r => r.userId == userId);
+    static string Text(object ui, string field) => ui.Get<TextMeshProUGUI>(field).text;
+    static string Message => Text(GameMessageUI.Instance, "text");
+
+    // The Carnival scene script has started (spawn points read) before the host spawns the player.
+    static Player Carnival()
+    {
+        Scenes.Load("Carnival");
+        EngineHost.Frame();
+        NetworkManager.singleton.StartHost();
+        EngineHost.Run(10f);
+        return SceneScript.Instance.localPlayer;
+    }
+
+    [Fact]
+    public void J7_JoinAppliesNameAndLooksThroughTheServer()
+    {
+        var p = Host("Lobby");
+        var chibi = p.Get<RandomChibiFeatures>("chibiFeatures");
+        Assert.Equal(p.displayName, p.playerNameTag.text);
+        Assert.Equal(1, chibi.Get<List<GameObject>>("faces").Count(f => f.activeSelf));
+        Assert.Equal("0x", Text(TopMenuUI.Instance, "blueTicketNum"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void J10_ChangeAvatarReplacesThePlayer()
+    {
+        var p = Host("Lobby");
+        p.ChangeAvatar(1);
+        EngineHost.Run(2f);
+        Assert.True(p == null);
+        Assert.True(Logged("SetLocalPlayer Knight(Clone)"));
+        Assert.NotNull(SceneScript.Instance.localPlayer);
+    }
+
+    [Fact]
+    public void J11_EmoteKeyPlaysTheClip()
+    {
+        var p = Host("Lobby");
+        EngineHost.SetButton("Emote_Wave", true);
+        EngineHost.Frame();
+        Assert.True(p.GetComponent<Animancer.AnimancerComponent>().IsPlaying(p.playerAnimations.emote_wave));
+    }
+
+    [Fact]
+    public void J12_AnnouncementAndSceneEventReachClients()
+    {
+        var p = Host("Disco");
+        SceneScript.Instance.ShowAnnoucement("Hello all");
+        Assert.Equal("Hello all", Text(TopAnnoucementsUI.Instance, "text"));
+        p.SendSceneEvent(p.netIdentity, "LightsOn");
+        Assert.True(Logged("HandleNetworkedSceneEvent : LightsOn"));
+    }
+
+    [Fact]
+    public void J13_TicketsGrantSpendAndRefresh()
+    {
+        Host("Lobby");
+        SceneScript.Instance.GrantTickets(20, "CarnivalGameBalloonPop");
+        Assert.Equal(20u, Record().tickets);
+        Assert.Equal("20x", Text(TopMenuUI.Instance, "blueTicketNum"));
+        Assert.True(SceneScript.Instance.SpendTickets(5, "NPCDiscoDJ"));
+        Assert.Equal(15u, Record().tickets);
+        Assert.False(SceneScript.Instance.SpendTickets(16, "NPCDiscoDJ"));
+        var row = Record(); row.tickets = 40; row.SaveAsync();
+        SceneScript.Instance.RefreshPlayerTickets();
+        Assert.Equal("40x", Text(TopMenuUI.Instance, "blueTicketNum"));
+        Assert.Equal(40u, SceneScript.Instance.localPlayer.currentTicketsCount);
+    }
+
+    [Fact]
+    public void ServerSpendOfMoreThanHeldStopsAtZero()
+    {
+        var p = Host("Lobby");
+        SceneScript.Instance.GrantTickets(3, "CarnivalGamePetACat");
+        p.SpendTickets(p.netIdentity, 10, "NPCDiscoDJ");
+        Assert.Equal(0u, Record().tickets);
+        Assert.Equal("0x", Text(TopMenuUI.Instance, "blueTicketNum"));
+    }
+
+    [Fact]
+    public void J14_TaroBalanceShown()
+    {
+        Host("Lobby");
+        var row = Record(); row.taro = 77; row.SaveAsync();
+        SceneScript.Instance.RefreshPlayerAwards();
+        Assert.Equal("77x", TopMenuUI.Instance.taroTokensAwardsNum.text);
+    }
+
+    [Fact]
+    public void J15_CheatIsJailedAndStoredAndJailedAgainOnStatusCheck()
+    {
+        var p = Host("Lobby");
+        var jail = SceneScript.Instance.Get<Transform>("jailLocation");
+        jail.position = new Vector3(40, 0, 40);
+        SceneScript.Instance.GrantTickets(6, "CarnivalGameHighStriker");
+        Assert.StartsWith("Cheat detected.", Message);
+        Assert.Equal(jail.position, p.transform.position);
+        Assert.True(Record().isCheater);
+        Assert.Equal(0u, Record().tickets);
+
+        p.SetPosition(Vector3.zero);
+        p.CheckPlayerStatus(p.netIdentity, p.userId);
+        Assert.Equal(jail.position, p.transform.position);
+    }
+
+    [Fact]
+    public void FlaggedPlayerIsJailedOnJoinAndCleanPlayerIsNot()
+    {
+        new Game_PlayerData { userId = "guest", isCheater = true }.SaveAsync();
+        new Game_PlayerData { userId = "other" }.SaveAsync();
+        var p = Carnival();
+        Assert.Equal(SceneScript.Instance.Get<Transform>("jailLocation").position, p.transform.position);
+        Assert.StartsWith(p.displayName + " has been jailed", Text(TopAnnoucementsUI.Instance, "text"));
+        p.SetPosition(Vector3.one);
+        p.CheckPlayerStatus(p.netIdentity, "other");
+        Assert.Equal(Vector3.one, p.transform.position);
+    }
+
+    [Theory]
+    [InlineData("DailyBonusWheel", 250u)]
+    [InlineData("CarnivalGameHighStriker", 5u)]
+    [InlineData("CarnivalGamePetACat", 50u)]
+    [InlineData("CarnivalGameBalloonPop", 50u)]
+    [InlineData("CarnivalGameMeatHunter", 250u)]
+    public void EachSourceGrantsUpToItsCap(string source, uint cap)
+    {
+        var p = Host("Lobby");
+        p.GrantTickets(p.netIdentity, cap, source);
+        Assert.False(Record().isCheater);
+        p.GrantTickets(p.netIdentity, cap + 1, source);
+        Assert.Equal(cap, Record().tickets);
+        Assert.True(Record().isCheater);
+    }
+
+    [Fact]
+    public void J16_ScoresGoToGameAndSeasonTotalAndShowOnTheBoard()
+    {
+        var p = Host("Lobby");
+        p.AddLeaderboardScore(p.netIdentity, p.userId, p.displayName, 4, "CarnivalGameHighStriker");
+        p.AddLeaderboardScore(p.netIdentity, p.userId, p.displayName, 5, "CarnivalGameHighStriker");
+        p.AddLeaderboardScore(p.netIdentity, p.userId, p.displayName, 30, "CarnivalGamePetACat");
+        var rows = MoralisStore.Rows<Game_LeaderboardHistory>();
+        Assert.Equal(9u, rows.Single(r => r.game == "CarnivalGameHighStriker").score);
+        Assert.Equal(39u, rows.Single(r => r.game == "SeasonTotalTickets").score);
+        Assert.All(rows, r => Assert.Equal(1u, r.season));
+
+        var ui = LeaderboardUI.Instance;
+        ui.ShowHide(true);
+        ui.Get<UnityEngine.UI.Button>("totalTicketsBtn").onClick.Invoke();
+        EngineHost.Frame();
+        Assert.Equal("Total Season Tickets", Text(ui, "currentLeaderboardGame"));
+        Assert.Equal("39", Text(ui, "currentTicketsEarned"));
+        var mine = ui.Get<LeaderboardUIItem>("player_leaderboardUIItem");
+        Assert.Equal(("1", "39"), (mine.rank.text, mine.score.text));
+        Assert.Single(ui.Get<GameObject>("leaderboardItemContainer").GetComponentsInChildren<LeaderboardUIItem>());
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void BoardIsLatestSeasonBestFirstAtMostTopX()
+    {
+        var p = Host("Lobby");
+        foreach (var (user, score, season) in new[] { ("a", 10u, 2u), ("b", 30u, 2u), ("c", 20u, 2u), ("old", 99u, 1u) })
+            new Game_LeaderboardHistory { userId = user, username = user, score = score, season = season, game = "CarnivalGameMeatHunter" }.SaveAsync();
+        p.AddLeaderboardScore(p.netIdentity, "a", "a", 25, "CarnivalGameMeatHunter");
+        p.GetGameLeaderboard(p.netIdentity, 2, "CarnivalGameMeatHunter");
+        EngineHost.Frame();
+        var shown = LeaderboardUI.Instance.Get<GameObject>("leaderboardItemContainer").GetComponentsInChildren<LeaderboardUIItem>();
+        Assert.Equal(new[] { "a:35", "b:30" }, shown.Select(i => i.userName.text + ":" + i.score.text));
+    }
+
+    [Fact]
+    public void EmptyBoardShowsEmptyAndNoScore()
+    {
+        Host("Lobby");
+        var ui = LeaderboardUI.Instance;
+        ui.ShowHide(true);
+        ui.Get<UnityEngine.UI.Button>("balloonPopBtn").onClick.Invoke();
+        EngineHost.Frame();
+        Assert.Equal("Carnival - Balloon Pop", Text(ui, "currentLeaderboardGame"));
+        Assert.Equal("0", Text(ui, "currentTicketsEarned"));
+        Assert.Empty(ui.Get<GameObject>("leaderboardItemContainer").GetComponentsInChildren<LeaderboardUIItem>());
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void J17_DailyWheelSpinsOnceADay()
+    {
+        var p = Carnival();
+        p.IsGuest = false;
+        var label = DailyBonusWheel.Instance.Get<TextMeshPro>("timerLeftBeforeSpin");
+        Assert.Equal("Daily Free Spin", label.text);
+
+        SceneScript.Instance.HandleSceneEvent("DailyBonusInteractionEnabled");
+        SceneScript.Instance.HandleControlsEvent("InteractBtnPressed");
+        Assert.True(SpinWheelManager.Instance.IsWheelSpinning());
+        Assert.True((DateTime.UtcNow - Record().lastWheelSpinTime).TotalSeconds < 5);
+        EngineHost.Run(6f);
+        Assert.StartsWith("23:59:", label.text);
+        uint won = Record().tickets;
+        Assert.Contains(won, Enumerable.Range(0, SpinWheelManager.Instance.ItemCount).Select(SpinWheelManager.Instance.GetItemRewards));
+        Assert.Equal("You won " + won + " tickets!", Message);
+
+        SceneScript.Instance.HandleControlsEvent("InteractBtnPressed");
+        Assert.Equal("You can spin the Daily Bonus Wheel once every 24 hours.", Message);
+        Assert.Equal(won, Record().tickets);
+        EngineHost.Run(16f);
+        Assert.Equal(won + "x", Text(TopMenuUI.Instance, "blueTicketNum"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void WheelSpinsAgainADayLater()
+    {
+        var p = Carnival();
+        new Game_PlayerData { objectId = Record().objectId, userId = "guest", lastWheelSpinTime = DateTime.UtcNow.AddHours(-24.1) }.SaveAsync();
+        p.CheckLastWheelSpinTime(p.netIdentity);
+        EngineHost.Frame();
+        Assert.Equal("Daily Free Spin", DailyBonusWheel.Instance.Get<TextMeshPro>("timerLeftBeforeSpin").text);
+        p.PlayerTrySpinServerWheel(p.netIdentity);
+        Assert.True(SpinWheelManager.Instance.IsWheelSpinning());
+    }
+}
