@@ -655,8 +655,8 @@ public class Player : MirrorIgnorancePlayer
 
         if (cheatFound)
         {
-            SceneScript.Instance.HandleCheater();
             ServerSetCheater(userID);
+            SceneScript.Instance.HandleCheater();
         }
 
         return cheatFound;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Mirror;
 using MoralisUnity;
 using ServerScripts;
@@ -29,10 +30,17 @@ public class PlayerTests : GameTest
     public void J7_JoinAppliesNameAndLooksThroughTheServer()
     {
         var p = Host("Lobby");
-        var chibi = p.Get<RandomChibiFeatures>("chibiFeatures");
         Assert.Equal(p.displayName, p.playerNameTag.text);
-        Assert.Equal(1, chibi.Get<List<GameObject>>("faces").Count(f => f.activeSelf));
         Assert.Equal("0x", Text(TopMenuUI.Instance, "blueTicketNum"));
+
+        // A second player joins; its own client sends its looks, which the server hands on to every client.
+        EngineHost.ConnectRemoteClient().Send(new NetworkManagerCustom.CreateMMOCharacterDetails());
+        EngineHost.Run(1f);
+        var other = UnityEngine.Object.FindObjectsOfType<Player>().Single(x => x != p);
+        var details = new Player.CharacterCreationDetails { userId = "u2", displayName = "Remote Rex", faceIndex = 2 };
+        typeof(Player).GetMethod("SendCharDataToServer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(other, new object[] { other.netIdentity, details });
+        Assert.Equal(("Remote Rex", "u2"), (other.playerNameTag.text, other.userId));
+        Assert.Equal(new[] { false, false, true }, other.Get<RandomChibiFeatures>("chibiFeatures").Get<List<GameObject>>("faces").Select(f => f.activeSelf));
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -115,6 +123,9 @@ public class PlayerTests : GameTest
 
         p.SetPosition(Vector3.zero);
         p.CheckPlayerStatus(p.netIdentity, p.userId);
+        Assert.Equal(jail.position, p.transform.position);
+        p.SetPosition(Vector3.zero);
+        new GameObject("CheatDetector").AddComponent<CheatDetector>().InjectionDetectorHandler();
         Assert.Equal(jail.position, p.transform.position);
     }
 
