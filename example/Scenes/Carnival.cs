@@ -26,7 +26,6 @@ public static partial class Scenes
         Add<SpinWheelManager>("SpinWheelManager");
         Add<DailyBonusWheel>("DailyBonusWheel");
         var canvas = GameObject.FindGameObjectWithTag("UICanvas").transform;
-        if (Object.FindObjectOfType<ControlFreak2.InputRig>() == null) Add<ControlFreak2.InputRig>("CF2-Rig", canvas);
         Add<PortalsController>("PortalsController");
         var ticketUI = Add<CarnivalTicketAmountUI>("CarnivalTicketAmountUI", canvas);
         Add<CarnivalWinResults>("CarnivalWinResults", canvas);

@@ -115,19 +115,18 @@ public class DiscoTests : GameTest
     public void ShockwaveShowsForATicketElseNoDough()
     {
         var player = Host("Disco");
-        player.currentTicketsCount = 1;
+        player.GrantTickets(player.netIdentity, 1, "NPCDiscoDJ");
         var dj = TalkToDJ(player);
         dj.Get<Button>("sendShockWaveBtn").onClick.Invoke();
         Assert.False(dj.Get<GameObject>("interactionContainerUI").activeSelf);
-        SceneScript.Instance.HandleNetworkedSceneEvent(player.netIdentity, "TriggerDJShockwave");
         var state = dj.Get<Animator>("animator").GetCurrentAnimatorStateInfo(0);
         Assert.True(state.IsName("Gorila_Pose_1") || state.IsName("Gorila_Pose_2"));
         var bubble = dj.Get<ChatBubble>("chatBubble");
         Assert.NotEqual("No dough, no show, bro", bubble.Text.text);
         Assert.NotEmpty(bubble.Text.text);
 
-        player.currentTicketsCount = 0;
-        SceneScript.Instance.HandleNetworkedSceneEvent(player.netIdentity, "TriggerDJShockwave");
+        Assert.Equal(0u, player.currentTicketsCount);
+        dj.Get<Button>("sendShockWaveBtn").onClick.Invoke();
         Assert.Equal("No dough, no show, bro", bubble.Text.text);
     }
 
