@@ -32,6 +32,12 @@ public class GameModel : MonoBehaviour
 		}
 		instance = this;
 		GameObject.DontDestroyOnLoad(this.gameObject);
+		// A dedicated server is started with -serverScene=<Scene>.
+		if (CommandLineOptions.instance().serverScene != "")
+		{
+			MoralisAppManager.InitializeMoralisOnServer();
+			LoadScene(CommandLineOptions.instance().serverScene);
+		}
 	}
 
 	public string getSceneToLoad(){

@@ -26,12 +26,14 @@ namespace Mirror
         /// 86400 seconds, so the quit deadline is 24 hours after the countdown starts.
         /// </summary>
         private const float SHUTDOWN_AFTER_TIME = 86400f;
-        private List<PlayFab.MultiplayerAgent.Model.ConnectedPlayer> _connectedPlayers;
+        private List<PlayFab.MultiplayerAgent.Model.ConnectedPlayer> _connectedPlayers = new List<PlayFab.MultiplayerAgent.Model.ConnectedPlayer>();
         private List<UnityNetworkConnection> _connections = new List<UnityNetworkConnection>();
 
         public override void Awake()
         {
             base.Awake();
+            if (CommandLineOptions.instance().serverScene != "")
+                StartServer();
         }
 
         /// <summary>
@@ -57,7 +59,46 @@ namespace Mirror
         /// </summary>
         public override void OnStartServer()
         {
+            PlayFabMultiplayerAgentAPI.Start();
+            PlayFabMultiplayerAgentAPI.OnServerActiveCallback += OnServerActive;
+            PlayFabMultiplayerAgentAPI.OnShutDownCallback += OnShutdown;
+            PlayFabMultiplayerAgentAPI.OnMaintenanceCallback += OnMaintenance;
+            PlayFabMultiplayerAgentAPI.OnAgentErrorCallback += OnAgentError;
+            NetworkServer.RegisterHandler<ReceiveAuthenticateMessage>(OnReceiveAuthenticate, false);
+            StartCoroutine(ReadyForPlayers());
+            StartCoroutine(ShutdownServerInXTime());
 		}
+
+        public override void OnServerConnect(NetworkConnectionToClient conn)
+        {
+            _connections.Add(new UnityNetworkConnection { ConnectionId = conn.connectionId, Connection = conn });
+        }
+
+        // The client's ids fill its connection, which then counts as one of the agent's connected players.
+        void OnReceiveAuthenticate(NetworkConnection conn, ReceiveAuthenticateMessage message)
+        {
+            UnityNetworkConnection connection = _connections.Find(c => c.Connection == conn);
+            connection.PlayFabId = message.PlayFabId;
+            connection.SessionToken = message.SessionToken;
+            connection.UserId = message.UserId;
+            connection.Username = message.Username;
+            connection.IsAuthenticated = true;
+            UpdateConnectedPlayers();
+        }
+
+        public override void OnServerDisconnect(NetworkConnectionToClient conn)
+        {
+            _connections.RemoveAll(c => c.Connection == conn);
+            UpdateConnectedPlayers();
+            CheckPlayerCountToShutdown();
+            base.OnServerDisconnect(conn);
+        }
+
+        void UpdateConnectedPlayers()
+        {
+            _connectedPlayers = _connections.FindAll(c => c.IsAuthenticated).ConvertAll(c => new PlayFab.MultiplayerAgent.Model.ConnectedPlayer(c.UserId));
+            PlayFabMultiplayerAgentAPI.UpdateConnectedPlayers(_connectedPlayers);
+        }
 
 		private IEnumerator ShutdownServerInXTime()
 		{
@@ -159,6 +200,20 @@ namespace Mirror
 		/// </summary>
 		public override void OnStartClient()
         {
+        }
+
+        // The client sends the ids it has as soon as it is connected.
+        [Obsolete]
+        public override void OnClientConnect(NetworkConnection conn)
+        {
+            base.OnClientConnect(conn);
+            conn.Send(new ReceiveAuthenticateMessage
+            {
+                Version = Application.version,
+                SessionToken = MoralisAppManager.Instance.GetUser()?.sessionToken,
+                UserId = MoralisAppManager.Instance.GetUserId(),
+                Username = MoralisAppManager.Instance.GetPlayerDisplayName()
+            });
         }
 
         /// <summary>

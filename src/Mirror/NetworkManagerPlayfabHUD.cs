@@ -27,6 +27,10 @@ namespace Mirror
 
         void OnGUI()
         {
+            if (!NetworkClient.isConnected && !NetworkServer.active)
+                StartButtons();
+            StatusLabels();
+            StopButtons();
         }
 
         void StartButtons()

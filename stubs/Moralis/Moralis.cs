@@ -16,8 +16,8 @@ namespace MoralisUnity
 
     public static class Moralis
     {
-        // Keeps the server URL and app id it is given (MoralisStore.ServerUrl/AppId); nothing is contacted.
-        public static void Start(string serverUrl, string appId) { MoralisStore.Start(serverUrl, appId); }
+        // Keeps the server URL, app id and (server) key it is given (MoralisStore.ServerUrl/AppId/Key); nothing is contacted.
+        public static void Start(string serverUrl, string appId, string key = null) { MoralisStore.Start(serverUrl, appId, key); }
 
         public static MoralisClient GetClient() => MoralisStore.Client;
         public static MoralisCloud Cloud => MoralisStore.Client.Cloud;

@@ -18,7 +18,7 @@ namespace MoralisUnity
     {
         // Path of the seed file; null looks for Data/MoralisStore.json next to the assembly, then src/Data up the tree.
         public static string DataFile;
-        public static string ServerUrl, AppId;
+        public static string ServerUrl, AppId, Key;
         public static bool Started;
         public static MoralisUser CurrentUser { get; private set; }
         public static readonly List<string> PasswordResetEmails = new List<string>();
@@ -37,7 +37,7 @@ namespace MoralisUnity
         // Back to the seed file's rows (loaded again on next use), no users, sessions, calls or current user.
         public static void Reset()
         {
-            ServerUrl = AppId = null; Started = false; CurrentUser = null;
+            ServerUrl = AppId = Key = null; Started = false; CurrentUser = null;
             tables = null; pending = null;
             sessions.Clear(); PasswordResetEmails.Clear(); CloudCalls.Clear(); CloudFunctions.Clear();
             CloudFunctions["User_CreateNewAccount"] = CreateNewAccount;
@@ -47,9 +47,9 @@ namespace MoralisUnity
             Client = new MoralisClient();
         }
 
-        public static void Start(string serverUrl, string appId)
+        public static void Start(string serverUrl, string appId, string key = null)
         {
-            ServerUrl = serverUrl; AppId = appId; Started = true;
+            ServerUrl = serverUrl; AppId = appId; Key = key; Started = true;
             Debug.Log("Moralis started: " + serverUrl);
         }
 

@@ -7,18 +7,20 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static float now, unscaledNow, delta, unscaledDelta, levelLoadTime;
+        // The clock adds up in double, so a long simulated run (a day of server time) does not drift.
+        internal static double now, unscaledNow;
+        internal static float delta, unscaledDelta, levelLoadTime;
         internal static int frames;
-        public static float time => now;
+        public static float time => (float)now;
         public static double timeAsDouble => now;
         public static float deltaTime => delta;
-        public static float unscaledTime => unscaledNow;
+        public static float unscaledTime => (float)unscaledNow;
         public static float unscaledDeltaTime => unscaledDelta;
-        public static float realtimeSinceStartup => unscaledNow;
+        public static float realtimeSinceStartup => (float)unscaledNow;
         public static double realtimeSinceStartupAsDouble => unscaledNow;
-        public static float timeSinceLevelLoad => now - levelLoadTime;
+        public static float timeSinceLevelLoad => (float)(now - levelLoadTime);
         public static float smoothDeltaTime => delta;
-        public static float fixedTime => now;
+        public static float fixedTime => (float)now;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 0.3333f;
         public static float timeScale { get; set; } = 1f;
