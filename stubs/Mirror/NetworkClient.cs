@@ -21,7 +21,6 @@ namespace Mirror
         public static NetworkConnection connection { get; private set; }
         public static NetworkIdentity localPlayer { get; internal set; }
         public static readonly Dictionary<uint, NetworkIdentity> spawned = new Dictionary<uint, NetworkIdentity>();
-        public static bool activeHost => active && NetworkServer.active;
         public static string serverIp => "localhost";
 
         public static event Action OnConnectedEvent;

@@ -10,7 +10,6 @@ namespace Mirror
     {
         public readonly int connectionId;
         public bool isAuthenticated;
-        public object authenticationData;
         public bool isReady;
         public float lastMessageTime;
         public NetworkIdentity identity { get; internal set; }

@@ -19,18 +19,14 @@ namespace Mirror
         public static NetworkManager singleton;
 
         public bool dontDestroyOnLoad = true;
-        public bool runInBackground = true;
         public string networkAddress = "localhost";
         public int maxConnections = 100;
         public Transport transport;
         public GameObject playerPrefab;
         // Off here: the game creates its players through its own message (the scene's setting is not known).
         public bool autoCreatePlayer;
-        public System.Collections.Generic.List<GameObject> spawnPrefabs = new System.Collections.Generic.List<GameObject>();
 
         public NetworkManagerMode mode { get; private set; }
-        public bool isNetworkActive => NetworkServer.active || NetworkClient.active;
-        public int numPlayers => NetworkServer.connections.Count(kv => kv.Value.identity != null);
 
         bool stoppingClient;
 

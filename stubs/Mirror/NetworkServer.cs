@@ -22,7 +22,6 @@ namespace Mirror
         public static NetworkConnectionToClient localConnection { get; private set; }
         public static readonly Dictionary<int, NetworkConnectionToClient> connections = new Dictionary<int, NetworkConnectionToClient>();
         public static readonly Dictionary<uint, NetworkIdentity> spawned = new Dictionary<uint, NetworkIdentity>();
-        public static bool localClientActive => localConnection != null;
 
         public static event Action<NetworkConnectionToClient> OnConnectedEvent;
         public static event Action<NetworkConnectionToClient> OnDisconnectedEvent;
@@ -85,7 +84,6 @@ namespace Mirror
         public static void ReplaceHandler<T>(Action<NetworkConnectionToClient, T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage =>
             Register(handler, requireAuthentication);
         public static bool UnregisterHandler<T>() where T : struct, NetworkMessage => handlers.Remove(NetworkMessageId<T>.Id);
-        public static void ClearHandlers() => handlers.Clear();
 
         static void Register<T>(Action<NetworkConnectionToClient, T> handler, bool requireAuthentication) where T : struct, NetworkMessage
         {
@@ -266,11 +264,6 @@ namespace Mirror
             UnityEngine.Object.Destroy(obj);
         }
 
-        public static void UnSpawn(GameObject obj)
-        {
-            var identity = obj != null ? obj.GetComponent<NetworkIdentity>() : null;
-            if (identity != null) { Despawn(identity); identity.ResetState(); }
-        }
 
         // Stop callbacks, observers told, ownership cleared; the object itself stays (Destroy removes it).
         internal static void Despawn(NetworkIdentity identity)

@@ -19,7 +19,6 @@ namespace Mirror
 
         public void Reset() => Position = 0;
         public byte[] ToArray() { var a = new byte[Position]; Array.Copy(buffer, a, Position); return a; }
-        public ArraySegment<byte> ToArraySegment() => new ArraySegment<byte>(buffer, 0, Position);
 
         Span<byte> Take(int count)
         {

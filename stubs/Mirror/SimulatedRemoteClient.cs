@@ -15,7 +15,6 @@ namespace Mirror
 
         public NetworkConnectionToClient connection { get; }
         public bool isConnected { get; private set; }
-        public IReadOnlyList<byte[]> Received => received;
 
         SimulatedRemoteClient(string address)
         {
@@ -51,7 +50,6 @@ namespace Mirror
             return all.Count > 0;
         }
 
-        public void ClearReceived() => received.Clear();
 
         // Drops the connection; the server's OnServerDisconnect runs.
         public void Disconnect() => NetworkServer.RemoveConnection(connection);

@@ -73,11 +73,6 @@ namespace MoralisUnity.Platform.Queries
         MoralisQuery<T> Where(string key, Func<object, bool> test) => With(q => q.filters.Add(o => test(MoralisStore.GetValue(o, key))));
 
         public MoralisQuery<T> WhereEqualTo(string key, object value) => Where(key, v => MoralisStore.ValuesEqual(v, value));
-        public MoralisQuery<T> WhereNotEqualTo(string key, object value) => Where(key, v => !MoralisStore.ValuesEqual(v, value));
-        public MoralisQuery<T> WhereGreaterThan(string key, object value) => Where(key, v => v != null && MoralisStore.CompareValues(v, value) > 0);
-        public MoralisQuery<T> WhereGreaterThanOrEqualTo(string key, object value) => Where(key, v => v != null && MoralisStore.CompareValues(v, value) >= 0);
-        public MoralisQuery<T> WhereLessThan(string key, object value) => Where(key, v => v != null && MoralisStore.CompareValues(v, value) < 0);
-        public MoralisQuery<T> WhereLessThanOrEqualTo(string key, object value) => Where(key, v => v != null && MoralisStore.CompareValues(v, value) <= 0);
         public MoralisQuery<T> WhereContainedIn<TIn>(string key, IEnumerable<TIn> values) => Where(key, v => values.Any(x => MoralisStore.ValuesEqual(v, x)));
 
         // OrderBy/OrderByDescending start a new ordering; ThenBy/ThenByDescending add a tie-breaker.
@@ -119,10 +114,7 @@ namespace MoralisUnity.Platform.Queries
 
         // The first matching row, or null when none matches.
         public Task<T> FirstAsync() => Task.FromResult(With(q => q.limit = 1).Run(true).FirstOrDefault());
-        public Task<T> FirstOrDefaultAsync() => FirstAsync();
 
-        public Task<int> CountAsync() => Task.FromResult(Run(false).Count);
 
-        public Task<T> GetAsync(string objectId) => WhereEqualTo("objectId", objectId).FirstAsync();
     }
 }

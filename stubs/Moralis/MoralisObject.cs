@@ -20,7 +20,6 @@ namespace MoralisUnity.Platform.Objects
         // Writes the object into the store: a new row gets an objectId and createdAt, every save sets updatedAt.
         public virtual Task<bool> SaveAsync() { MoralisStore.Save(this); return Task.FromResult(true); }
 
-        public virtual Task DeleteAsync() { MoralisStore.Delete(this); return Task.CompletedTask; }
 
         // A copy whose array and list fields are copied too, so rows in the store never share state with callers.
         public MoralisObject Copy()
@@ -45,6 +44,5 @@ namespace MoralisUnity.Platform.Objects
         public string[] accounts;
 
         // Creates the account and signs it in; a taken username throws MoralisFailureException.
-        public Task SignUpAsync() { MoralisStore.SignUp(this); return Task.CompletedTask; }
     }
 }

@@ -171,14 +171,6 @@ namespace MoralisUnity
         // Forgets the signed-in user here; tokens already issued stay valid on the "server" (see RevokeSession).
         internal static void LogOut() { CurrentUser = null; }
 
-        internal static void SignUp(MoralisUser user)
-        {
-            if (string.IsNullOrEmpty(user.username)) throw new MoralisFailureException("Username is required.");
-            if (string.IsNullOrEmpty(user.password)) throw new MoralisFailureException("Password is required.");
-            Save(user);
-            user.sessionToken = StartSession(UserById(user.objectId)).sessionToken;
-            CurrentUser = user;
-        }
 
         // The wallet sign-in of the AuthenticationKit stand-in: finds the user holding the address, or creates one
         // named after it, and signs it in.

@@ -3,8 +3,5 @@ namespace MoralisUnity.Web3Api.Models
 {
     public class NftOwner
     {
-        public string TokenAddress;
-        public string TokenId;
-        public string OwnerOf;
     }
 }

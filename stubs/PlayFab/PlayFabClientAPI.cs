@@ -9,7 +9,6 @@ namespace PlayFab
 {
     public class PlayFabError
     {
-        public int HttpCode;
         public string ErrorMessage;
         public string GenerateErrorReport() => ErrorMessage;
     }
@@ -36,7 +35,6 @@ namespace PlayFab.ClientModels
     {
         public string EventName;
         public Dictionary<string, object> Body;
-        public Dictionary<string, string> CustomTags;
         public DateTime? Timestamp;
     }
 

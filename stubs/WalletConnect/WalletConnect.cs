@@ -14,8 +14,6 @@ namespace WalletConnectSharp.Core.Models
     public class ClientMeta
     {
         public string Name;
-        public string Description;
         public string URL;
-        public string[] Icons;
     }
 }

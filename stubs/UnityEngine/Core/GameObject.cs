@@ -35,12 +35,10 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public HideFlags hideFlags { get; set; }
         public bool activeSelf => selfActive;
         public bool activeInHierarchy => !destroyed && selfActive && !building && !isPrefab && (t.parent == null || t.parent.gameObject.activeInHierarchy);
         [Obsolete] public bool active { get => selfActive; set => SetActive(value); }
         public SceneManagement.Scene scene => SceneManagement.SceneManager.GetSceneByName(sceneName);
-        public bool isStatic { get; set; }
         public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value)
@@ -144,10 +142,8 @@ namespace UnityEngine
             }
             return EngineHost.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => EngineHost.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
     }
 
     public class Component : Object

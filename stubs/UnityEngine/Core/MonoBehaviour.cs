@@ -14,8 +14,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<(string method, float at, float repeat)> invokes = new List<(string, float, float)>();
 
-        public bool useGUILayout { get; set; } = true;
-        public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -48,7 +46,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (var co in coroutines.ToArray()) co.Stop(); }
 
         public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time, -1f));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add((methodName, Time.time + time, repeatRate));
         public void CancelInvoke() => invokes.Clear();
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
         public bool IsInvoking() => invokes.Count > 0;
@@ -90,7 +87,6 @@ namespace UnityEngine
         }
 
         internal void Stop() { done = true; stack.Clear(); owner.coroutines.Remove(this); }
-        internal bool WaitsForEndOfFrame => waitingOn is WaitForEndOfFrame;
 
         internal bool Ready(bool endOfFrame)
         {
@@ -177,7 +173,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        internal Action onActivate;
         internal float progressValue;
         internal bool done;
         public bool isDone => done;

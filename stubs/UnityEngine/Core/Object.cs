@@ -14,7 +14,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get => objectName ?? ""; set => objectName = value; }
-        public int GetInstanceID() => instanceId;
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static bool operator ==(Object x, Object y)
@@ -35,7 +34,6 @@ namespace UnityEngine
             if (t <= 0f) EngineHost.QueueDestroy(obj);
             else EngineHost.DelayedDestroy(obj, Time.time + t);
         }
-        public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -13,11 +13,7 @@ namespace UnityEngine.SceneManagement
         internal string sceneName;
         public string name => sceneName;
         public string path => "Assets/Scenes/" + sceneName + ".unity";
-        public int buildIndex { get { var n = sceneName; return SceneManager.builders.FindIndex(b => b.name == n); } }
-        public bool isLoaded => sceneName != null && SceneManager.loaded.Contains(sceneName);
         public bool IsValid() => sceneName != null;
-        public int rootCount => GetRootGameObjects().Length;
-        public GameObject[] GetRootGameObjects() { var n = sceneName; return EngineHost.LiveObjects().Where(g => g.transform.parent == null && g.sceneName == n).ToArray(); }
         public static bool operator ==(Scene a, Scene b) => a.sceneName == b.sceneName;
         public static bool operator !=(Scene a, Scene b) => a.sceneName != b.sceneName;
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -35,12 +31,8 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount => loaded.Count;
-        public static int sceneCountInBuildSettings => builders.Count;
         public static Scene GetActiveScene() => new Scene { sceneName = activeSceneName };
         public static Scene GetSceneByName(string name) => new Scene { sceneName = name };
-        public static Scene GetSceneByBuildIndex(int index) => new Scene { sceneName = index >= 0 && index < builders.Count ? builders[index].name : null };
-        public static bool SetActiveScene(Scene scene) { activeSceneName = scene.name; return true; }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
@@ -106,7 +98,6 @@ namespace UnityEngine.SceneManagement
                 foreach (var go in EngineHost.LiveObjects().Where(g => g.transform.parent == null && g.sceneName != EngineHost.DontDestroyScene).ToArray())
                     EngineHost.DestroyNow(go);
                 activeSceneName = name;
-                Time.levelLoadTime = Time.time;
             }
             loaded.Add(name);
             string keep = activeSceneName;

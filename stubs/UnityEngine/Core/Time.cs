@@ -9,27 +9,18 @@ namespace UnityEngine
     {
         // The clock adds up in double, so a long simulated run (a day of server time) does not drift.
         internal static double now, unscaledNow;
-        internal static float delta, unscaledDelta, levelLoadTime;
+        internal static float delta, unscaledDelta;
         internal static int frames;
         public static float time => (float)now;
         public static double timeAsDouble => now;
         public static float deltaTime => delta;
-        public static float unscaledTime => (float)unscaledNow;
-        public static float unscaledDeltaTime => unscaledDelta;
         public static float realtimeSinceStartup => (float)unscaledNow;
-        public static double realtimeSinceStartupAsDouble => unscaledNow;
-        public static float timeSinceLevelLoad => (float)(now - levelLoadTime);
-        public static float smoothDeltaTime => delta;
-        public static float fixedTime => (float)now;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount => frames;
     }
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         static void Write(LogType type, object message)
         {
             string text = message?.ToString() ?? "Null";
@@ -41,10 +32,8 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
         public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }

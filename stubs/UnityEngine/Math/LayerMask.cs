@@ -25,22 +25,5 @@ namespace UnityEngine
         }
         public static void SetLayerName(int layer, string layerName) { if (layer >= 0 && layer < 32) names[layer] = layerName ?? ""; }
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] : "";
-        public static int NameToLayer(string layerName)
-        {
-            if (string.IsNullOrEmpty(layerName)) return -1;
-            return Array.IndexOf(names, layerName);
-        }
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
-            int mask = 0;
-            foreach (var n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l != -1) mask |= 1 << l;
-            }
-            return mask;
-        }
     }
 }

@@ -19,11 +19,6 @@ namespace UnityEngine.ResourceManagement.ResourceProviders
         public Scene Scene { get; set; }
         public AsyncOperation Operation { get; set; }
 
-        public AsyncOperation ActivateAsync()
-        {
-            if (Operation != null) Operation.allowSceneActivation = true;
-            return Operation;
-        }
     }
 }
 

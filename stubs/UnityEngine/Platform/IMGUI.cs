@@ -53,6 +53,5 @@ namespace UnityEngine
         public static void PressGuiButton(string label) => GUILayout.PendingPresses.Add(label);
 
         // The next GUILayout.TextField returns this text, as if typed.
-        public static void SetGuiText(string text) => GUILayout.PendingText = text;
     }
 }

@@ -114,11 +114,8 @@ namespace UnityEngine
         public static bool GetButtonUp(string name) => !Current.Button(name) && Previous.Button(name);
 
         public static float GetAxis(string name) => Current.Axis(name);
-        public static float GetAxisRaw(string name) => Math.Sign(Current.Axis(name));
 
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
         // Unity's key names: "a", "1", "space", "up", "left shift", "f1", "[1]", "escape", "return", "mouse 0"...
         public static KeyCode KeyFromName(string name)
@@ -157,9 +154,7 @@ namespace UnityEngine
     {
         public static void SetKey(KeyCode key, bool held) { if (held) Input.Current.Keys.Add(key); else Input.Current.Keys.Remove(key); }
         public static void SetButton(string name, bool held) { if (held) Input.Current.Buttons.Add(name); else Input.Current.Buttons.Remove(name); }
-        public static void SetAxis(string name, float value) { Input.Current.Axes[name] = value; }
         public static void SetMouseButton(int button, bool held) => SetKey(KeyCode.Mouse0 + button, held);
         public static Vector3 MousePosition { get => Input.MousePosition; set => Input.MousePosition = value; }
-        public static void ClearInput() { Input.Current.Clear(); }
     }
 }

@@ -43,14 +43,6 @@ namespace UnityEngine
             return obj;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (objectToOverwrite.GetType().IsValueType) throw new ArgumentException("Cannot overwrite a value type.");
-            using var doc = Parse(json);
-            Populate(objectToOverwrite, objectToOverwrite.GetType(), doc.RootElement, 0);
-        }
 
         static JsonDocument Parse(string json)
         {

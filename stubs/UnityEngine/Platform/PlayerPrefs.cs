@@ -11,7 +11,6 @@ namespace UnityEngine
         static PlayerPrefs() { EngineHost.Resetting += () => { values.Clear(); SaveCount = 0; }; }
 
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
         public static void Save() => SaveCount++;
 

@@ -145,7 +145,6 @@ namespace UnityEngine
     {
         public static void TriggerEnter(Collider trigger, Collider other) => RaiseTrigger("OnTriggerEnter", trigger, other);
         public static void TriggerExit(Collider trigger, Collider other) => RaiseTrigger("OnTriggerExit", trigger, other);
-        public static void TriggerStay(Collider trigger, Collider other) => RaiseTrigger("OnTriggerStay", trigger, other);
 
         // Both objects hear of it, each given the other's collider; disabled colliders and inactive objects do not.
         static void RaiseTrigger(string message, Collider trigger, Collider other)

@@ -10,7 +10,6 @@ namespace UnityEngine
         [SerializeField] Material mat;
 
         [field: SerializeField] public bool enabled { get; set; } = true;
-        public Material sharedMaterial { get => mat; set => mat = value; }
         // The engine hands out this renderer's own material; assigning one makes it that material.
         public Material material { get => mat ??= new Material(); set => mat = value; }
     }
