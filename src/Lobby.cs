@@ -386,6 +386,11 @@ public class Lobby : SceneScript {
 			playerExist = true;
 			ControlsController.Instance.ShowHideInputControls(true);
 		}
+		// A player below yRespawnLimit has fallen: the death screen returns it to respawnPos.
+		if (localPlayer != null && localPlayer.transform.position.y < yRespawnLimit && !YouDiedUI.Instance.container.activeSelf) {
+			YouDiedUI.Instance.ShowHide(true);
+			YouDiedUI.Instance.Init(localPlayer, respawnPos);
+		}
 	}
 
 	/// <summary>

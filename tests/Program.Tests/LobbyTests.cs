@@ -50,7 +50,7 @@ public class LobbyTests : GameTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    [Fact] // J25: no saved point, SaveLocation, YouDiedUI
+    [Fact] // J25: no saved point, SaveLocation, a fall returns the player through YouDiedUI
     public void SpawnPointThenSaveLocationThenYouDiedReturnsPlayer()
     {
         var player = Host("Lobby");
@@ -59,10 +59,12 @@ public class LobbyTests : GameTest
         EngineHost.TriggerEnter(Col("SaveLocationTrigger"), Body(player));
         Assert.InRange(PlayerPrefs.GetFloat("LobbyPlayerX"), 18.5f, 21.5f);
         Assert.Equal(2f, PlayerPrefs.GetFloat("LobbyPlayerY"));
-        YouDiedUI.Instance.Init(player, new Vector3(0f, 5f, 0f));
+        player.transform.position = new Vector3(20f, -11f, 20f);
         EngineHost.Run(2f);
-        Assert.Equal(new Vector3(20f, 2f, 20f), player.transform.position);
+        Assert.True(YouDiedUI.Instance.container.activeSelf);
+        Assert.Equal(new Vector3(20f, -11f, 20f), player.transform.position);
         EngineHost.Run(1.5f);
+        Assert.False(YouDiedUI.Instance.container.activeSelf);
         Assert.Equal(new Vector3(0f, 5f, 0f), player.transform.position);
         Assert.Equal(5f, PlayerPrefs.GetFloat("LobbyPlayerY"));
         Assert.Empty(EngineHost.Exceptions);
