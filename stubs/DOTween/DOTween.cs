@@ -12,8 +12,9 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InCirc, OutCirc, InOutCirc, InBack, OutBack, InOutBack
+        Linear = 1, InSine = 2, OutSine = 3, InOutSine = 4, InQuad = 5, OutQuad = 6, InOutQuad = 7, InCubic = 8,
+        OutCubic = 9, InOutCubic = 10, InCirc = 11, OutCirc = 12, InOutCirc = 13, InBack = 14, OutBack = 15,
+        InOutBack = 16
     }
 
     public abstract class Tween

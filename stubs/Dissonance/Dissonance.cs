@@ -6,9 +6,9 @@ using UnityEngine;
 
 namespace Dissonance
 {
-    public enum NetworkPlayerType { Unknown, Local, Remote }
-    public enum CommTriggerTarget { Room, Player, Self }
-    public enum CommActivationMode { None, VoiceActivation, PushToTalk, Open }
+    public enum NetworkPlayerType { Local = 1, Remote = 2 }
+    public enum CommTriggerTarget { Self = 2 }
+    public enum CommActivationMode { None = 0, VoiceActivation = 1 }
 
     public interface IDissonancePlayer
     {

@@ -9,7 +9,7 @@ namespace Mirror
 {
     public interface NetworkMessage { }
 
-    public enum SceneOperation : byte { Normal, LoadAdditive, UnloadAdditive }
+    public enum SceneOperation : byte {  }
 
     public struct ReadyMessage : NetworkMessage { }
     public struct NotReadyMessage : NetworkMessage { }
@@ -74,11 +74,11 @@ namespace Mirror
         }
     }
 
-    public static class Channels { public const int Reliable = 0; public const int Unreliable = 1; }
+    public static class Channels { public const int Reliable = 0; }
 
-    [AttributeUsage(AttributeTargets.Method)] public class CommandAttribute : Attribute { public int channel = Channels.Reliable; public bool requiresAuthority = true; }
-    [AttributeUsage(AttributeTargets.Method)] public class ClientRpcAttribute : Attribute { public int channel = Channels.Reliable; public bool includeOwner = true; }
-    [AttributeUsage(AttributeTargets.Method)] public class TargetRpcAttribute : Attribute { public int channel = Channels.Reliable; }
+    [AttributeUsage(AttributeTargets.Method)] public class CommandAttribute : Attribute { public bool requiresAuthority = true; }
+    [AttributeUsage(AttributeTargets.Method)] public class ClientRpcAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Method)] public class TargetRpcAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class ServerAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class ClientAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class ServerCallbackAttribute : Attribute { }

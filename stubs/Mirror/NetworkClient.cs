@@ -21,7 +21,6 @@ namespace Mirror
         public static NetworkConnection connection { get; private set; }
         public static NetworkIdentity localPlayer { get; internal set; }
         public static readonly Dictionary<uint, NetworkIdentity> spawned = new Dictionary<uint, NetworkIdentity>();
-        public static string serverIp => "localhost";
 
         public static event Action OnConnectedEvent;
         public static event Action OnDisconnectedEvent;
@@ -43,8 +42,6 @@ namespace Mirror
         // ---- handlers ----
         public static void RegisterHandler<T>(Action<T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage =>
             handlers[NetworkMessageId<T>.Id] = (typeof(T), reader => handler(MessagePacking.Unpack<T>(reader)));
-        public static void ReplaceHandler<T>(Action<T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage =>
-            RegisterHandler(handler, requireAuthentication);
         public static bool UnregisterHandler<T>() where T : struct, NetworkMessage => handlers.Remove(NetworkMessageId<T>.Id);
 
         static void RegisterSystemHandlers()

@@ -20,9 +20,6 @@ namespace Mirror
         public bool isClient { get; internal set; }
         public bool isLocalPlayer { get; internal set; }
         public bool hasAuthority { get; internal set; }
-        public bool isOwned => hasAuthority;
-        public bool isServerOnly => isServer && !isClient;
-        public bool isClientOnly => isClient && !isServer;
         public NetworkConnectionToClient connectionToClient { get; internal set; }
         public NetworkConnection connectionToServer { get; internal set; }
 
@@ -155,15 +152,9 @@ namespace Mirror
         }
 
         public uint netId => netIdentity != null ? netIdentity.netId : 0;
-        public bool isServer => netIdentity != null && netIdentity.isServer;
         public bool isClient => netIdentity != null && netIdentity.isClient;
         public bool isLocalPlayer => netIdentity != null && netIdentity.isLocalPlayer;
-        public bool isServerOnly => isServer && !isClient;
-        public bool isClientOnly => isClient && !isServer;
-        public bool hasAuthority => netIdentity != null && netIdentity.hasAuthority;
-        public bool isOwned => hasAuthority;
         public NetworkConnectionToClient connectionToClient => netIdentity != null ? netIdentity.connectionToClient : null;
-        public NetworkConnection connectionToServer => netIdentity != null ? netIdentity.connectionToServer : null;
         public byte ComponentIndex
         {
             get

@@ -81,9 +81,6 @@ namespace Mirror
             Register<T>((conn, msg) => handler(conn, msg), requireAuthentication);
         public static void RegisterHandler<T>(Action<NetworkConnectionToClient, T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage =>
             Register(handler, requireAuthentication);
-        public static void ReplaceHandler<T>(Action<NetworkConnectionToClient, T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage =>
-            Register(handler, requireAuthentication);
-        public static bool UnregisterHandler<T>() where T : struct, NetworkMessage => handlers.Remove(NetworkMessageId<T>.Id);
 
         static void Register<T>(Action<NetworkConnectionToClient, T> handler, bool requireAuthentication) where T : struct, NetworkMessage
         {
@@ -147,8 +144,6 @@ namespace Mirror
             foreach (var conn in connections.Values.ToArray())
                 if (!sendToReadyOnly || conn.isReady) conn.Send(message, channelId);
         }
-
-        public static void SendToReady<T>(T message, int channelId = Channels.Reliable) where T : struct, NetworkMessage => SendToAll(message, channelId, true);
 
         public static void SetClientReady(NetworkConnectionToClient conn)
         {
@@ -218,17 +213,6 @@ namespace Mirror
             conn.identity = null;
         }
 
-        // ---- spawning ----
-        public static void Spawn(GameObject obj, NetworkConnection ownerConnection = null)
-        {
-            var identity = obj != null ? obj.GetComponent<NetworkIdentity>() : null;
-            if (identity == null) { Debug.LogError("NetworkServer.Spawn: " + obj + " has no NetworkIdentity"); return; }
-            Spawn(identity, ownerConnection as NetworkConnectionToClient);
-        }
-
-        public static void Spawn(GameObject obj, GameObject ownerPlayer) =>
-            Spawn(obj, ownerPlayer != null && ownerPlayer.GetComponent<NetworkIdentity>() != null ? ownerPlayer.GetComponent<NetworkIdentity>().connectionToClient : null);
-
         static void Spawn(NetworkIdentity identity, NetworkConnectionToClient owner)
         {
             if (!active) { Debug.LogError("SpawnObject for " + identity.name + ", NetworkServer is not active. Cannot spawn objects without an active server."); return; }
@@ -263,7 +247,6 @@ namespace Mirror
             Despawn(identity);
             UnityEngine.Object.Destroy(obj);
         }
-
 
         // Stop callbacks, observers told, ownership cleared; the object itself stays (Destroy removes it).
         internal static void Despawn(NetworkIdentity identity)

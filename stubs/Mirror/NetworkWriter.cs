@@ -16,8 +16,6 @@ namespace Mirror
     {
         byte[] buffer = new byte[256];
         public int Position { get; set; }
-
-        public void Reset() => Position = 0;
         public byte[] ToArray() { var a = new byte[Position]; Array.Copy(buffer, a, Position); return a; }
 
         Span<byte> Take(int count)
@@ -52,9 +50,6 @@ namespace Mirror
         public int Position { get; set; }
 
         public NetworkReader(byte[] bytes) { buffer = new ArraySegment<byte>(bytes ?? Array.Empty<byte>()); }
-        public NetworkReader(ArraySegment<byte> segment) { buffer = segment; }
-
-        public int Length => buffer.Count;
         public int Remaining => buffer.Count - Position;
 
         internal ReadOnlySpan<byte> Take(int count)

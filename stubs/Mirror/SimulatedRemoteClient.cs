@@ -43,14 +43,6 @@ namespace Mirror
             return list;
         }
 
-        public bool TryGetLast<T>(out T message) where T : struct, NetworkMessage
-        {
-            var all = ReceivedOf<T>();
-            message = all.LastOrDefault();
-            return all.Count > 0;
-        }
-
-
         // Drops the connection; the server's OnServerDisconnect runs.
         public void Disconnect() => NetworkServer.RemoveConnection(connection);
 

@@ -8,9 +8,8 @@ namespace MoralisUnity.Kits.AuthenticationKit
 {
     public enum AuthenticationKitState
     {
-        None, PreInitialized, Initializing, Initialized,
-        WalletConnecting, WalletConnected, WalletSigning, WalletSigned,
-        Disconnecting
+        PreInitialized = 1, Initializing = 2, Initialized = 3, WalletConnecting = 4, WalletConnected = 5,
+        WalletSigning = 6, WalletSigned = 7, Disconnecting = 8
     }
 
     public class AuthenticationKit : MonoBehaviour

@@ -20,7 +20,6 @@ namespace MoralisUnity
         public static void Start(string serverUrl, string appId, string key = null) { MoralisStore.Start(serverUrl, appId, key); }
 
         public static MoralisClient GetClient() => MoralisStore.Client;
-        public static MoralisCloud Cloud => MoralisStore.Client.Cloud;
 
         public static Task<MoralisQuery<T>> Query<T>() where T : MoralisObject
             => Task.FromResult(new MoralisQuery<T>());
@@ -73,15 +72,8 @@ namespace MoralisUnity.Platform.Queries
         MoralisQuery<T> Where(string key, Func<object, bool> test) => With(q => q.filters.Add(o => test(MoralisStore.GetValue(o, key))));
 
         public MoralisQuery<T> WhereEqualTo(string key, object value) => Where(key, v => MoralisStore.ValuesEqual(v, value));
-        public MoralisQuery<T> WhereContainedIn<TIn>(string key, IEnumerable<TIn> values) => Where(key, v => values.Any(x => MoralisStore.ValuesEqual(v, x)));
-
-        // OrderBy/OrderByDescending start a new ordering; ThenBy/ThenByDescending add a tie-breaker.
-        public MoralisQuery<T> OrderBy(string key) => With(q => { q.order.Clear(); q.order.Add((key, false)); });
         public MoralisQuery<T> OrderByDescending(string key) => With(q => { q.order.Clear(); q.order.Add((key, true)); });
-        public MoralisQuery<T> ThenBy(string key) => With(q => q.order.Add((key, false)));
-        public MoralisQuery<T> ThenByDescending(string key) => With(q => q.order.Add((key, true)));
         public MoralisQuery<T> Limit(int count) => With(q => q.limit = count);
-        public MoralisQuery<T> Skip(int count) => With(q => q.skip = count);
 
         List<T> Run(bool paged)
         {
@@ -114,7 +106,5 @@ namespace MoralisUnity.Platform.Queries
 
         // The first matching row, or null when none matches.
         public Task<T> FirstAsync() => Task.FromResult(With(q => q.limit = 1).Run(true).FirstOrDefault());
-
-
     }
 }

@@ -20,7 +20,6 @@ namespace MoralisUnity.Platform.Objects
         // Writes the object into the store: a new row gets an objectId and createdAt, every save sets updatedAt.
         public virtual Task<bool> SaveAsync() { MoralisStore.Save(this); return Task.FromResult(true); }
 
-
         // A copy whose array and list fields are copied too, so rows in the store never share state with callers.
         public MoralisObject Copy()
         {

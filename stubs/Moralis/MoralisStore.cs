@@ -52,9 +52,6 @@ namespace MoralisUnity
             ServerUrl = serverUrl; AppId = appId; Key = key; Started = true;
             Debug.Log("Moralis started: " + serverUrl);
         }
-
-        // ---- host API ----
-        public static List<MoralisObject> Rows(string className) => Table(className, FindType(className)).Select(Fetched).ToList();
         public static List<T> Rows<T>() where T : MoralisObject => Table(typeof(T)).Select(o => (T)Fetched(o)).ToList();
 
         public static MoralisUser AddUser(string username, string password, string email = null, string ethAddress = null)
@@ -66,7 +63,6 @@ namespace MoralisUnity
         }
 
         public static bool IsSessionValid(string token) => token != null && sessions.TryGetValue(token, out var id) && UserById(id) != null;
-        public static void RevokeSession(string token) { if (token != null) sessions.Remove(token); }
 
         // ---- rows ----
         public static string ClassNameOf(Type t) => typeof(MoralisUser).IsAssignableFrom(t) ? "_User" : t.Name;
@@ -168,9 +164,8 @@ namespace MoralisUnity
             return StartSession(u);
         }
 
-        // Forgets the signed-in user here; tokens already issued stay valid on the "server" (see RevokeSession).
+        // Forgets the signed-in user here; tokens already issued stay valid on the "server".
         internal static void LogOut() { CurrentUser = null; }
-
 
         // The wallet sign-in of the AuthenticationKit stand-in: finds the user holding the address, or creates one
         // named after it, and signs it in.

@@ -49,8 +49,6 @@ namespace PlayFab.EconomyModels
     // src only imports this namespace.
     public class InventoryItem
     {
-        public string Id;
-        public int? Amount;
     }
 }
 

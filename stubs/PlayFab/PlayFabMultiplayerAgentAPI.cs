@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace PlayFab.MultiplayerAgent.Model
 {
-    public enum GameState { Invalid, Initializing, StandingBy, Active, Terminating, Terminated, Quarantined }
+    public enum GameState { Invalid = 0, Initializing = 1, StandingBy = 2, Active = 3, Terminating = 4 }
 
     public class ConnectedPlayer
     {
@@ -32,8 +32,6 @@ namespace PlayFab
         public static bool IsStarted { get; private set; }
         public static int ReadyForPlayersCount { get; private set; }
         public static List<ConnectedPlayer> ConnectedPlayers { get; private set; } = new List<ConnectedPlayer>();
-        // What GetConfigSettings returns; the host may fill it.
-        public static Dictionary<string, string> ConfigSettings = new Dictionary<string, string>();
 
         static PlayFabMultiplayerAgentAPI() { EngineHost.Resetting += Reset; }
 
@@ -41,7 +39,7 @@ namespace PlayFab
         {
             OnServerActiveCallback = null; OnShutDownCallback = null; OnMaintenanceCallback = null; OnAgentErrorCallback = null;
             IsDebugging = false; CurrentState = GameState.Invalid; IsStarted = false; ReadyForPlayersCount = 0;
-            ConnectedPlayers = new List<ConnectedPlayer>(); ConfigSettings = new Dictionary<string, string>();
+            ConnectedPlayers = new List<ConnectedPlayer>();
         }
 
         public static void Start()
@@ -63,8 +61,6 @@ namespace PlayFab
         {
             ConnectedPlayers = new List<ConnectedPlayer>(currentlyConnectedPlayers ?? new List<ConnectedPlayer>());
         }
-
-        public static IDictionary<string, string> GetConfigSettings() => new Dictionary<string, string>(ConfigSettings);
 
         // ---- host API ----
         public static void RaiseServerActive() { CurrentState = GameState.Active; OnServerActiveCallback?.Invoke(); }

@@ -27,8 +27,6 @@ namespace TMPro
         [SerializeField] string m_Text = "";
         [SerializeField] ContentType m_ContentType = ContentType.Standard;
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public ContentType contentType { get => m_ContentType; set => m_ContentType = value; }
 
         // As in the engine, setting the text through the property fires onValueChanged when it changes.

@@ -13,7 +13,5 @@ namespace WalletConnectSharp.Core.Models
 {
     public class ClientMeta
     {
-        public string Name;
-        public string URL;
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string sceneName;
         public string name => sceneName;
-        public string path => "Assets/Scenes/" + sceneName + ".unity";
-        public bool IsValid() => sceneName != null;
         public static bool operator ==(Scene a, Scene b) => a.sceneName == b.sceneName;
         public static bool operator !=(Scene a, Scene b) => a.sceneName != b.sceneName;
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -36,20 +34,8 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
         public static void LoadScene(string sceneName, LoadSceneMode mode) { var op = Queue(sceneName, mode); if (op != null) op.progressValue = 0.9f; }
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(NameOf(sceneBuildIndex), mode);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode);
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            Unload(sceneName);
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene.name);
 
         static string NameOf(int index) => index >= 0 && index < builders.Count ? builders[index].name : "#" + index;
         static AsyncOperation Queue(string sceneName, LoadSceneMode mode)

@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         int m_Mask;
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
@@ -23,7 +21,5 @@ namespace UnityEngine
             t[0] = "Default"; t[1] = "TransparentFX"; t[2] = "Ignore Raycast"; t[4] = "Water"; t[5] = "UI";
             return t;
         }
-        public static void SetLayerName(int layer, string layerName) { if (layer >= 0 && layer < 32) names[layer] = layerName ?? ""; }
-
     }
 }

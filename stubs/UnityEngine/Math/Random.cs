@@ -38,40 +38,5 @@ namespace UnityEngine
                 }
             }
         }
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 v = insideUnitSphere;
-                    float sq = v.sqrMagnitude;
-                    if (sq > 1e-4f) return v / (float)Math.Sqrt(sq);
-                }
-            }
-        }
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
-                }
-            }
-        }
-        public static Quaternion rotation
-        {
-            get
-            {
-                while (true)
-                {
-                    var q = new Quaternion(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    float d = Quaternion.Dot(q, q);
-                    if (d > 1e-4f && d <= 1f) return q.normalized;
-                }
-            }
-        }
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine.ResourceManagement.ResourceProviders
     {
         public Scene Scene { get; set; }
         public AsyncOperation Operation { get; set; }
-
     }
 }
 
@@ -31,7 +30,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public long TotalBytes;
         public long DownloadedBytes;
         public bool IsDone;
-        public float Percent => TotalBytes > 0 ? (float)DownloadedBytes / TotalBytes : (IsDone ? 1f : 0f);
     }
 
     // The operation behind a handle; handles are small structs that share it.
@@ -70,12 +68,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         readonly AsyncOperationState<TObject> op;
 
         public AsyncOperationHandle(AsyncOperationState<TObject> op) { this.op = op; }
-
-        public bool IsValid() => op != null;
         public bool IsDone => op != null && op.IsDone;
-        public AsyncOperationStatus Status => op?.Status ?? AsyncOperationStatus.None;
-        public TObject Result => op != null ? op.Result : default;
-        public Exception OperationException => op?.OperationException;
         public float PercentComplete => op == null ? 0f : op.IsDone ? 1f : op.Progress();
 
         public event Action<AsyncOperationHandle<TObject>> Completed

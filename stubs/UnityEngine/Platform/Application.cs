@@ -8,8 +8,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, LinuxServer = 21, WindowsServer = 22, OSXServer = 23
+        IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17
     }
 
     public static class Application
@@ -49,7 +48,7 @@ namespace UnityEngine
         public override string ToString() => width + " x " + height;
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
+    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, Windowed = 3 }
 
     public static class SleepTimeout
     {

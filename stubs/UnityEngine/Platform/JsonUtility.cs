@@ -17,18 +17,6 @@ namespace UnityEngine
         const int MaxDepth = 10;
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null) return "";
-            var t = obj.GetType();
-            if (IsPrimitive(t) || IsList(t)) return "{}";
-            var sb = new StringBuilder();
-            WriteObject(sb, obj, t, prettyPrint, 0);
-            return sb.ToString();
-        }
-
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 
         public static object FromJson(string json, Type type)
@@ -42,7 +30,6 @@ namespace UnityEngine
             Populate(obj, type, doc.RootElement, 0);
             return obj;
         }
-
 
         static JsonDocument Parse(string json)
         {

@@ -52,10 +52,8 @@ namespace UnityEngine
         readonly Dictionary<int, float> floats = new Dictionary<int, float>();
 
         public Material() { }
-        public Material(Material source) { name = source.name; foreach (var kv in source.floats) floats[kv.Key] = kv.Value; }
 
         public void SetFloat(int nameID, float value) => floats[nameID] = value;
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public float GetFloat(int nameID) => floats.TryGetValue(nameID, out float v) ? v : 0f;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
     }

@@ -13,7 +13,6 @@ namespace UnityEngine
         [field: SerializeField] public float volume { get; set; } = 1f;
         [field: SerializeField] public float pitch { get; set; } = 1f;
         [field: SerializeField] public bool loop { get; set; }
-        [field: SerializeField] public bool mute { get; set; }
         public AudioClip lastOneShot { get; private set; } // host-side: the last clip sent to PlayOneShot
 
         public float time => playing ? (pausedAt >= 0f ? pausedAt : (Time.time - startTime) * Math.Abs(pitch)) : 0f;
@@ -28,10 +27,6 @@ namespace UnityEngine
             pausedAt = -1f;
             startTime = Time.time;
         }
-
-        public void Stop() { playing = false; pausedAt = -1f; }
-
-        public void Pause() { if (playing && pausedAt < 0f) pausedAt = time; }
 
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale) { if (isActiveAndEnabled) lastOneShot = clip; }

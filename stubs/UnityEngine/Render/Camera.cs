@@ -20,20 +20,6 @@ namespace UnityEngine
             set => fieldOfView = 2f * MathF.Atan(SensorHeight / (2f * value)) * 180f / MathF.PI;
         }
 
-        // The enabled camera tagged "MainCamera".
-        public static Camera main
-        {
-            get
-            {
-                foreach (var go in GameObject.FindGameObjectsWithTag("MainCamera"))
-                {
-                    var cam = go.GetComponent<Camera>();
-                    if (cam != null && cam.enabled) return cam;
-                }
-                return null;
-            }
-        }
-
         float TanHalf => MathF.Tan(fieldOfView * MathF.PI / 360f);
 
         public Ray ScreenPointToRay(Vector3 pos)

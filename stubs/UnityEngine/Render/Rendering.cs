@@ -17,7 +17,7 @@ namespace UnityEngine
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
 
-    public enum LightShadows { None, Hard, Soft }
+    public enum LightShadows { None = 0, Soft = 2 }
 
     public class Light : Behaviour
     {
@@ -89,5 +89,5 @@ namespace UnityEngine.Rendering.Universal
 
 namespace UnityEngine.Experimental.Rendering
 {
-    public enum GraphicsFormat { None = 0, R8G8B8A8_UNorm = 8, R8G8B8A8_SRGB = 4 }
+    public enum GraphicsFormat {  }
 }
