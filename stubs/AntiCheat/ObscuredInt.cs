@@ -13,7 +13,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int value) => new ObscuredInt(value);
         public static implicit operator int(ObscuredInt value) => value.value;
         public static ObscuredInt operator ++(ObscuredInt v) => new ObscuredInt(v.value + 1);
-        public static ObscuredInt operator --(ObscuredInt v) => new ObscuredInt(v.value - 1);
 
         public bool Equals(ObscuredInt other) => value == other.value;
         public override bool Equals(object obj) => obj is ObscuredInt o && Equals(o);

@@ -133,8 +133,6 @@ namespace Mirror
                 Callback?.Invoke(old, value);
             }
         }
-
-        public static implicit operator T(SyncVar<T> field) => field.Value;
         public override string ToString() => value?.ToString();
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
         int m_Mask;
 
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
         // The engine's built-in layers; the host may name more with SetLayerName (not part of the engine's surface).
         static readonly string[] names = NewTable();
