@@ -96,18 +96,18 @@ public class DiscoTests : GameTest
     {
         Host("Disco");
         var manager = DiscoVideoPlaylistManager.Instance;
-        manager.CmdAddPlaylist(new PlaylistItem { name = "A", url = "https://a.videos.example", duration = 1 });
-        manager.CmdAddPlaylist(new PlaylistItem { name = "B", url = "https://b.videos.example", duration = 1 });
-        manager.CmdAddPlaylist(new PlaylistItem { name = "A", url = "https://a.videos.example", duration = 1 });
+        manager.CmdAddPlaylist(new PlaylistItem { name = "A", url = "https://a.videos.example", duration = 2 });
+        manager.CmdAddPlaylist(new PlaylistItem { name = "B", url = "https://b.videos.example", duration = 2 });
+        manager.CmdAddPlaylist(new PlaylistItem { name = "A", url = "https://a.videos.example", duration = 2 });
         Assert.True(Logged("A is already on the playlist"));
         Assert.Equal(new[] { "A", "B" }, manager.playlist.Select(p => p.name));
         EngineHost.Run(0.5f);
         Assert.Equal("https://a.videos.example", ScreenUrl);
 
-        EngineHost.RunRealtime(1.5f);
+        EngineHost.RunRealtime(3f);
         Assert.Equal("https://b.videos.example", ScreenUrl);
         Assert.Equal("B", Assert.Single(manager.playlist).name);
-        EngineHost.RunRealtime(1.5f);
+        EngineHost.RunRealtime(2.5f);
         Assert.Empty(manager.playlist);
     }
 
