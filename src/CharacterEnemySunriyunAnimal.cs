@@ -3,8 +3,8 @@ using Pathfinding;
 using UnityEngine;
 
 /// <summary>
-/// Animal driven by an AIPath toward its target. It idles, takes weapon hits with a short damage
-/// lock, and on death lies down and drops its meat.
+/// Animal driven by an AIPath toward its target. Its subclasses take the weapon hits and wander;
+/// it holds the damage locks, and on death lies down and drops its meat.
 /// The animator's int "animation" is 0 idle, 1 walk, 2 run, 4 second idle, 8 death.
 /// </summary>
 [RequireComponent(typeof(AIPath), typeof(AIDestinationSetter))]
@@ -42,26 +42,10 @@ public class CharacterEnemySunriyunAnimal : MonoBehaviour
 
     protected virtual void Update()
     {
-        // A walk that reached its point turns into idling there.
-        if (!isDead && !runningAway && aiChar.canMove && aiChar.reachedEndOfPath)
-        {
-            animator.SetInteger("animation", 0);
-            aiChar.canMove = false;
-        }
     }
 
     protected virtual void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.tag == "Weapon" && !isDead && !isDamageLocked)
-        {
-            HP--;
-            ShowHitVFX();
-            if (HP <= 0)
-            {
-                Death();
-            }
-            StartCoroutine(DamageLockDelay());
-        }
     }
 
     public void Wander(float delay)
@@ -71,13 +55,7 @@ public class CharacterEnemySunriyunAnimal : MonoBehaviour
 
     protected virtual IEnumerator RandomMovements(float delay)
     {
-        yield return new WaitForSeconds(delay);
-        while (!isDead && !runningAway)
-        {
-            animator.SetInteger("animation", Random.Range(0, 2) == 0 ? 0 : 4);
-            aiChar.canMove = false;
-            yield return new WaitForSeconds(Random.Range(3, 7f));
-        }
+        yield break;
     }
 
     public void SetTarget(Transform target)

@@ -314,7 +314,7 @@ public class MoralisAppManager : AuthenticationKit
     public static async Task InitializeMoralisOnServer()
     {
         string apiId = CommandLineOptions.instance().moralis_game_server_appid;
-        string serverUrl = "https://localhost:2053/server";
+        string serverUrl = "https://game-server.example:2053/server";
         
         Moralis.Start(serverUrl, apiId, CommandLineOptions.instance().moralis_game_server_key);
     }

@@ -59,12 +59,12 @@ namespace MoralisUnity.Platform.Queries
     {
         readonly List<Func<MoralisObject, bool>> filters = new List<Func<MoralisObject, bool>>();
         readonly List<(string key, bool descending)> order = new List<(string, bool)>();
-        int limit = -1, skip;
+        int limit = -1;
 
         MoralisQuery<T> With(Action<MoralisQuery<T>> change)
         {
             var q = new MoralisQuery<T>();
-            q.filters.AddRange(filters); q.order.AddRange(order); q.limit = limit; q.skip = skip;
+            q.filters.AddRange(filters); q.order.AddRange(order); q.limit = limit;
             change(q);
             return q;
         }
@@ -95,7 +95,6 @@ namespace MoralisUnity.Platform.Queries
             }
             if (paged)
             {
-                rows = rows.Skip(skip);
                 if (limit >= 0) rows = rows.Take(limit);
             }
             return rows.Select(o => (T)MoralisStore.Fetched(o)).ToList();

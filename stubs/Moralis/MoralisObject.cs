@@ -41,7 +41,5 @@ namespace MoralisUnity.Platform.Objects
         public string email;
         public string ethAddress;
         public string[] accounts;
-
-        // Creates the account and signs it in; a taken username throws MoralisFailureException.
     }
 }

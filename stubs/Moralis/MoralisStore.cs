@@ -386,19 +386,5 @@ namespace MoralisUnity
             }
             return null;
         }
-
-        // The record class named like the table, looked up across the loaded assemblies ("_User" is MoralisUser).
-        static Type FindType(string className)
-        {
-            if (className == "_User") return typeof(MoralisUser);
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type[] types;
-                try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(x => x != null).ToArray(); }
-                var t = types.FirstOrDefault(x => x.Name == className && typeof(MoralisObject).IsAssignableFrom(x));
-                if (t != null) return t;
-            }
-            return null;
-        }
     }
 }

@@ -5,24 +5,9 @@ using UnityEngine;
 
 namespace Pathfinding
 {
-    public interface IAstarAI
-    {
-        Vector3 destination { get; set; }
-        Vector3 velocity { get; }
-        float maxSpeed { get; set; }
-        float remainingDistance { get; }
-        bool reachedDestination { get; }
-        bool reachedEndOfPath { get; }
-        bool canMove { get; set; }
-        bool canSearch { get; set; }
-        bool isStopped { get; set; }
-        void SearchPath();
-        void Teleport(Vector3 newPosition, bool clearPath = true);
-    }
-
     // Movement runs from EngineHost.FrameUpdate (after every Update), not from an Update message, so a
     // subclass that declares its own Update does not stop it.
-    public class AIPath : MonoBehaviour, IAstarAI
+    public class AIPath : MonoBehaviour
     {
         public float maxSpeed = 1f;
         public float endReachedDistance = 0.2f;
@@ -45,10 +30,6 @@ namespace Pathfinding
         public bool reachedDestination => hasDestination && (dest - transform.position).magnitude <= endReachedDistance;
         public float remainingDistance => hasPath ? (pathEnd - transform.position).magnitude : float.PositiveInfinity;
 
-        float IAstarAI.maxSpeed { get => maxSpeed; set => maxSpeed = value; }
-        bool IAstarAI.canMove { get => canMove; set => canMove = value; }
-        bool IAstarAI.canSearch { get => canSearch; set => canSearch = value; }
-
         // Called once each time the end of the current path is reached while moving.
         public virtual void OnTargetReached() { }
 
@@ -57,14 +38,6 @@ namespace Pathfinding
         {
             hasPath = hasDestination;
             if (hasPath) pathEnd = dest;
-        }
-
-        public void Teleport(Vector3 newPosition, bool clearPath = true)
-        {
-            transform.position = newPosition;
-            velocity = Vector3.zero;
-            reachedEndOfPath = false;
-            if (clearPath) hasPath = false;
         }
 
         void Step(float dt)

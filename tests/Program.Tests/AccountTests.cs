@@ -203,7 +203,7 @@ public class AccountTests : GameTest
         ui.loginWithPasswordBtn.onClick.Invoke();
         ui.LoginPage_LogoutWalletBtnPressed();
         Assert.False(MoralisAppManager.Instance.IsLoggedIn());
-        Assert.False(EngineHost.QuitRequested);
+        Assert.False(Application.QuitRequested);
 
         ui.loginWithPasswordBtn.onClick.Invoke();
         LobbyPlayer();
@@ -212,6 +212,6 @@ public class AccountTests : GameTest
         EngineHost.Frame();
         Assert.False(MoralisAppManager.Instance.IsLoggedIn());
         Assert.Null(MoralisStore.CurrentUser);
-        Assert.True(EngineHost.QuitRequested);
+        Assert.True(Application.QuitRequested);
     }
 }

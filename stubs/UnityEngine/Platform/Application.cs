@@ -37,7 +37,6 @@ namespace UnityEngine
 
     public static partial class EngineHost
     {
-        public static bool QuitRequested { get => Application.QuitRequested; set => Application.QuitRequested = value; }
         public static RuntimePlatform Platform { get => Application.Platform; set => Application.Platform = value; }
     }
 
