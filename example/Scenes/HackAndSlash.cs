@@ -23,7 +23,7 @@ public static partial class Scenes
         var skillButtons = Enumerable.Range(0, 3).Select(i => Add<UniversalButton>("SkillButton" + i, ui, b => b.buttonIndex = i)).ToArray();
         return Add<CharacterMelee>("WarriorKc", null, h =>
         {
-            h.gameObject.AddComponent<Animator>();
+            h.gameObject.AddComponent<Animator>().runtimeAnimatorController = WarriorController();
             h.gameObject.AddComponent<NavMeshAgent>();
             h.HP = 100; h.Speed = 3.5f; h.moveSpeed = 5f; h.dashTime = 0.4f; h.dashSpeed = 15f;
             h.inputMove = Add<UniversalButton>("Joystick", ui);
@@ -36,6 +36,27 @@ public static partial class Scenes
             h.msg = Add<MessageBox>("MessageBox", ui);
             h.Set("weaponCollider", Child(h.transform, "Sword").AddComponent<BoxCollider>());
         });
+    }
+
+    // The warrior's states, named as its animator flags: the attacks send the hit mid-swing and their end, the
+    // damage pose its end; the dash is timed by the code.
+    static RuntimeAnimatorController WarriorController()
+    {
+        AnimationClip Anim(string name, float length, params (float time, string function)[] events)
+        {
+            var clip = new AnimationClip { name = name, length = length };
+            foreach (var e in events) clip.AddEvent(new AnimationEvent { time = e.time, functionName = e.function });
+            return clip;
+        }
+        return new RuntimeAnimatorController
+        {
+            animationClips = new[]
+            {
+                Anim("Attack01", 0.6f, (0.3f, "AnimEvent_WeaponHitDetection"), (0.6f, "AnimEvent_AttackCompleted")),
+                Anim("Attack02", 0.8f, (0.4f, "AnimEvent_WeaponHitDetection"), (0.8f, "AnimEvent_AttackCompleted")),
+                Anim("Dash", 0.4f), Anim("Damage", 0.5f, (0.5f, "AnimEvent_DamageCompleted")),
+            }
+        };
     }
 
     static CharacterHero.SkillSetting Skill(int i)

@@ -57,10 +57,10 @@ public class HeroTests : GameTest
         Press(KeyCode.Space);
         Assert.True(animator.GetBool("Attack01") || animator.GetBool("Attack02"));
         Assert.False(hero.movementEnabled);
-        hero.AnimEvent_WeaponHitDetection(); // the attack clip's hit event
-        Assert.True(SceneScript.Instance.playAtkSound.swordHitSounds.GetComponent<AudioSource>().isPlaying);
-        hero.AnimEvent_AttackCompleted();
-        Assert.True(hero.movementEnabled);
+        var hit = SceneScript.Instance.playAtkSound.swordHitSounds.GetComponent<AudioSource>();
+        Assert.True(EngineHost.RunUntil(() => hit.isPlaying, 1f));
+        Assert.False(hero.movementEnabled);
+        Assert.True(EngineHost.RunUntil(() => hero.movementEnabled, 1f));
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Animator, AnimatorStateInfo and legacy Animation: they record parameters and the playing
-// state; a state whose clip (same name, in the runtimeAnimatorController) has events sends them as the engine does,
-// in simulated time. Not the vendor's code.
+// state (played, or entered by a bool or trigger of its name); a state whose clip (same name, in the
+// runtimeAnimatorController) has events sends them as the engine does, in simulated time. Not the vendor's code.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,10 +28,15 @@ namespace UnityEngine
         [field: SerializeField] public AnimatorCullingMode cullingMode { get; set; }
         [field: SerializeField] public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetBool(string name, bool value)
+        {
+            bool was = GetBool(name);
+            parameters[name] = value;
+            if (value && !was) Enter(name);
+        }
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public void SetTrigger(string name) => parameters[name] = true;
+        public void SetTrigger(string name) { parameters[name] = true; Enter(name); }
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
 
@@ -58,6 +63,13 @@ namespace UnityEngine
                 EngineHost.FrameUpdate -= Tick;
                 EngineHost.FrameUpdate += Tick;
             }
+        }
+
+        // The controller's transitions take a bool turned true, or a trigger, into its state of that name where it
+        // has one, so that state's clip events fire.
+        void Enter(string name)
+        {
+            if (runtimeAnimatorController != null && System.Array.Exists(runtimeAnimatorController.animationClips, c => c != null && c.name == name)) Play(name);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
