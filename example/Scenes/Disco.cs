@@ -13,6 +13,7 @@ public static partial class Scenes
         var screen = Add<DiscoScreen>("DiscoScreen", null, s => s.webviewPrefab = Add<CanvasWebViewPrefab>("WebView", s.transform));
         GameScene<Disco>("Disco", d =>
         {
+            d.Set("networkManagerCustom", Object.FindObjectOfType<NetworkManagerCustom>());
             var canvas = GameObject.FindGameObjectWithTag("UICanvas").transform;
             var area = new GameObject("SpawnArea").transform;
             d.SpawnAreaMinMaxXYZ = new[] { new Vector3(-4, 0, 0), new Vector3(4, 0, 0), Vector3.up, Vector3.up, new Vector3(0, 0, -4), new Vector3(0, 0, 4) }
@@ -31,6 +32,14 @@ public static partial class Scenes
             m.discoScreen = screen;
         });
         DJKong(GameObject.FindGameObjectWithTag("UICanvas").transform);
+        LobbyPortal();
+    }
+
+    // The way back: the Lobby portal's trigger and the controller that sends the player through it.
+    static void LobbyPortal()
+    {
+        var portal = Trigger("LobbyPortalTrigger", null, "Lobby_PortalEnter", "Lobby_PortalExit", new Vector3(0f, 0f, -10f));
+        Add<PortalsController>("PortalsController", null, p => p.LobbyPortal = portal.gameObject);
     }
 
     // DJ Kong with its proximity trigger, speech bubble and dialog (rows built from the two row prefabs).

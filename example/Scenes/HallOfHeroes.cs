@@ -5,7 +5,8 @@ public static partial class Scenes
 {
     static void HallOfHeroes()
     {
-        GameScene<HallOfHeroes>("HallOfHeroes");
+        GameScene<HallOfHeroes>("HallOfHeroes", h => h.Set("networkManagerCustom", Object.FindObjectOfType<NetworkManagerCustom>()));
+        LobbyPortal();
         // Hero displays: a trigger each, showing its hero while a character stands inside.
         for (int i = 0; i < 2; i++)
             Add<HallOfHeroesColliderHandler>("HeroTrigger" + i, null, h =>

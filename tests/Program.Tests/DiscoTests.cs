@@ -1,6 +1,7 @@
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Vuplex.WebView;
 using Xunit;
@@ -47,6 +48,23 @@ public class DiscoTests : GameTest
         EngineHost.TriggerExit(trigger.GetComponent<Collider>(), Body(player));
         Assert.False(hero.activeSelf);
         Assert.Equal(hero.transform.position, HallOfHeroes.Instance.exitVFX.transform.position);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Theory] // J27 back from the Disco and the Hall of Heroes, with the scene's one network manager
+    [InlineData("Disco")]
+    [InlineData("HallOfHeroes")]
+    public void LobbyPortalYesLoadsTheLobby(string scene)
+    {
+        var player = Host(scene);
+        Assert.False(Logged("Multiple NetworkManagers"));
+        SceneKit.Add<GameModel>("GameModel"); // left by the Login scene
+        EngineHost.TriggerEnter(GameObject.Find("LobbyPortalTrigger").GetComponent<Collider>(), Body(player));
+        var ui = PortalsUI.Instance;
+        Assert.True(ui.Get<GameObject>("GUIContainer").activeSelf);
+        Assert.Equal("Lobby - The central hub for connecting worlds", ui.Get<TextMeshProUGUI>("contentText").text);
+        ui.Get<Button>("YesBtn").onClick.Invoke();
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Lobby", 12f));
         Assert.Empty(EngineHost.Exceptions);
     }
 
