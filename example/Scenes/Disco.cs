@@ -2,6 +2,7 @@ using System.Linq;
 using Mirror;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Vuplex.WebView;
 using static SceneKit;
 
@@ -18,13 +19,17 @@ public static partial class Scenes
             var area = new GameObject("SpawnArea").transform;
             d.SpawnAreaMinMaxXYZ = new[] { new Vector3(-4, 0, 0), new Vector3(4, 0, 0), Vector3.up, Vector3.up, new Vector3(0, 0, -4), new Vector3(0, 0, 4) }
                 .Select((p, i) => Child(area, "SpawnArea" + i, p).transform).ToArray();
-            d.Set("jukeBoxUI", Add<JukeBoxUI>("JukeBoxUI", canvas, j =>
+            var jukebox = Add<JukeBoxUI>("JukeBoxUI", canvas, j =>
             {
                 j.playlist = Sounds("JukeboxSongs", j.transform, Clip("Taro Groove", 30f), Clip("Kong Beat", 40f), Clip("Moon Walk", 50f));
                 j.songButtonTemplate = EngineHost.NewPrefab("SongButton");
                 var btn = j.songButtonTemplate.AddComponent<JukeBoxSongBtn>();
                 btn.songTxt = Child(btn.transform, "SongText").AddComponent<TextMeshProUGUI>();
-            }));
+                j.songButtonTemplate.AddComponent<Button>().onClick.AddListener(btn.ButtonPressed);
+            });
+            d.Set("jukeBoxUI", jukebox);
+            // The jukebox panel hides itself once its song buttons are built; this button opens it.
+            Add<Button>("JukeBoxButton", canvas).onClick.AddListener(() => jukebox.gameObject.SetActive(true));
         });
         Add<DiscoVideoPlaylistManager>("DiscoVideoPlaylistManager", null, m =>
         {

@@ -153,7 +153,8 @@ public class DiscoTests : GameTest
     {
         Host("Disco");
         var jukebox = SceneScript.Instance.Get<JukeBoxUI>("jukeBoxUI");
-        jukebox.gameObject.SetActive(true);
+        GameObject.Find("JukeBoxButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(jukebox.gameObject.activeSelf);
         var buttons = jukebox.songButtonContainer.GetComponentsInChildren<JukeBoxSongBtn>();
         Assert.Equal(jukebox.playlist.waveFile.Select(c => c.name), buttons.Select(b => b.songTxt.text));
         var source = jukebox.playlist.GetComponent<AudioSource>();
@@ -161,7 +162,7 @@ public class DiscoTests : GameTest
 
         var playing = source.clip;
         var queued = buttons.First(b => b.songTxt.text != playing.name);
-        queued.ButtonPressed();
+        queued.GetComponent<Button>().onClick.Invoke();
         Assert.Equal(queued.songTxt.text, jukebox.nextSong.text);
         Assert.True(EngineHost.RunUntil(() => source.clip != playing, playing.length));
         Assert.Equal(queued.songTxt.text, source.clip.name);

@@ -369,6 +369,7 @@ namespace UnityEngine
             if (t.IsValueType || depth > 8) return v;
             var copy = NewInstance(t);
             CopySerialized(v, copy, map);
+            if (v is Events.UnityEvent e) e.CopyPersistentCalls((Events.UnityEvent)copy, o => map.TryGetValue(o, out var m) ? m : o);
             return copy;
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Events (UnityEvent, UnityAction): runtime listener lists. Not the vendor's code.
+// Stand-in for UnityEngine.Events (UnityEvent, UnityAction): runtime listener lists; Instantiate keeps the calls
+// that stand for persistent ones. Not the vendor's code.
 using System;
 using System.Collections.Generic;
 
@@ -17,6 +18,15 @@ namespace UnityEngine.Events
 
         // Listeners added or removed while invoking take effect from the next Invoke.
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+
+        // Calls to a public method of an engine object stand for the inspector's (persistent) ones: Instantiate
+        // copies them to the clone, aimed at the clone's counterpart of their target.
+        internal void CopyPersistentCalls(UnityEvent to, Func<Object, Object> counterpart)
+        {
+            foreach (var c in calls)
+                if (c.Target is Object o && c.Method.IsPublic)
+                    to.calls.Add((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), counterpart(o), c.Method));
+        }
     }
 
     [Serializable]
