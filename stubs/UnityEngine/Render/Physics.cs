@@ -20,7 +20,8 @@ namespace UnityEngine
         [field: SerializeField] public bool enabled { get; set; } = true;
         [field: SerializeField] public bool isTrigger { get; set; }
 
-        // Distance along the ray to this collider's shape, or false; the base shape is not hit.
+        // Distance along the ray to this collider's shape, or false; the base shape is not hit, nor (as in the
+        // engine) a shape that holds the ray's origin.
         internal virtual bool RayDistance(Ray ray, out float distance) { distance = 0f; return false; }
 
         internal static Vector3 Mul(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -47,8 +48,8 @@ namespace UnityEngine
                 tmin = Math.Max(tmin, Math.Min(t1, t2));
                 tmax = Math.Min(tmax, Math.Max(t1, t2));
             }
-            distance = Math.Max(tmin, 0f);
-            return tmax >= tmin && tmax >= 0f;
+            distance = tmin;
+            return tmax >= tmin && tmin >= 0f;
         }
     }
 
@@ -65,11 +66,10 @@ namespace UnityEngine
             Vector3 oc = ray.origin - c;
             float b = Vector3.Dot(oc, ray.direction), q = Vector3.Dot(oc, oc) - r * r, disc = b * b - q;
             distance = 0f;
-            if (disc < 0f) return false;
-            float sq = MathF.Sqrt(disc), t = -b - sq;
-            if (t < 0f) t = -b + sq;
+            if (disc < 0f || q < 0f) return false;
+            float t = -b - MathF.Sqrt(disc);
             if (t < 0f) return false;
-            distance = q <= 0f ? 0f : t;
+            distance = t;
             return true;
         }
     }
