@@ -23,6 +23,32 @@ public static partial class Scenes
             reaper.SetActive(false);
             c.Set("GrimReaperJailer", reaper);
         });
+        // Every player here carries the melee hero's parts for Meat Hunter: its weapon (tagged "Weapon", a trigger) and the
+        // melee controller, whose attack clips switch weapon damage on and off.
+        var manager = NetworkManagerCustom.Instance;
+        foreach (var player in manager.Get<System.Collections.Generic.List<GameObject>>("playerPrefabs").Concat(manager.playerNFTPrefabs))
+        {
+            var original = new RuntimeAnimatorController { name = "PlayerController" };
+            player.GetComponent<Animator>().runtimeAnimatorController = original;
+            var melee = player.AddComponent<CharacterHeroMelee>();
+            melee.Set("originalAnimController", original);
+            melee.Set("meleeWeaponAnimController", new RuntimeAnimatorController
+            {
+                name = "MeleeController",
+                animationClips = new[] { "Attack01", "Attack02", "SpecialAtk" }.Select(name =>
+                {
+                    var clip = new AnimationClip { name = name, length = 0.7f };
+                    clip.AddEvent(new AnimationEvent { time = 0.2f, functionName = "ZAnimEventEnableWeaponDamage" });
+                    clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "ZAnimEventDisableWeaponDamage" });
+                    return clip;
+                }).ToArray()
+            });
+            var weapon = Child(player.transform, "Weapon");
+            weapon.tag = "Weapon";
+            weapon.AddComponent<BoxCollider>().isTrigger = true;
+            melee.Set("meleeWeaponWeapon", weapon);
+            EngineHost.FillReferences(melee);
+        }
         Add<SpinWheelManager>("SpinWheelManager");
         Add<DailyBonusWheel>("DailyBonusWheel");
         var canvas = GameObject.FindGameObjectWithTag("UICanvas").transform;

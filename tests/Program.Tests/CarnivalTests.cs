@@ -248,19 +248,18 @@ public class CarnivalTests : GameTest
         Play(booth);
         var animals = booth.Get<GameObject>("animalContainer").GetComponentsInChildren<CarnivalCharacterEnemySunriyunAnimal>();
         Assert.Equal(2, animals.Length);
-        var sword = new GameObject("Sword") { tag = "Weapon" };
-        sword.transform.SetParent(player.transform, false);
-        var blade = sword.AddComponent<BoxCollider>();
+        var blade = player.GetComponent<CharacterHeroMelee>().Get<GameObject>("meleeWeaponWeapon").GetComponent<Collider>();
 
-        void Hit(Component animal) { EngineHost.TriggerEnter(animal.GetComponent<Collider>(), blade); EngineHost.Run(0.6f); }
-        Hit(animals[0]);
+        // The blade reaches the animal (the host raises the touch) at rest, or a moment into a Fire1 swing.
+        void Touch(Component animal) { EngineHost.TriggerEnter(animal.GetComponent<Collider>(), blade); EngineHost.Run(0.6f); }
+        void Swing(Component animal) { Press("Fire1"); EngineHost.Run(0.2f); Touch(animal); }
+        Touch(animals[0]);
         Assert.NotEqual(2, animals[0].GetComponentInChildren<Animator>().GetInteger("animation"));
-        global::Carnival.Instance.SetPlayerIsAttacking(true);
-        Hit(animals[0]);
+        Swing(animals[0]);
         Assert.Equal(2, animals[0].GetComponentInChildren<Animator>().GetInteger("animation"));
         foreach (var animal in animals)
         {
-            while (!animal.isDead) Hit(animal);
+            while (!animal.isDead) Swing(animal);
             var meat = booth.Get<GameObject>("animalContainer").GetComponentInChildren<MeatHunterItemCollectable>();
             EngineHost.TriggerEnter(meat.GetComponent<Collider>(), Body);
             EngineHost.Frame();
@@ -270,6 +269,7 @@ public class CarnivalTests : GameTest
         Assert.Equal("2x", Won);
         EngineHost.Run(3f);
         Assert.Equal(2u, Granted);
+        Assert.False(blade.gameObject.activeSelf);
         Assert.Empty(EngineHost.Exceptions);
     }
 }
