@@ -39,6 +39,12 @@ public static partial class Scenes
         foreach (var page in new[] { "createAccountContainer", "loginContainer", "loginWithPasswordContainer", "linkWalletContainer",
             "EmailLoginFlow", "web3QRContainer", "web3IOSContainer", "web3AndroidContainer" })
             login.Get<GameObject>(page).SetActive(false);
+        // Both password fields start masked; the eye button shows them.
+        login.Get<TMPro.TMP_InputField>("createPasswordInput").contentType = login.Get<TMPro.TMP_InputField>("loginPasswordInput").contentType = TMPro.TMP_InputField.ContentType.Password;
+        // The login page's log out, log out and quit, and reset password buttons, wired to LoginUI's handlers.
+        foreach (var (label, click) in new (string, UnityEngine.Events.UnityAction)[] { ("LogoutBtn", login.LoginPage_LogoutWalletBtnPressed),
+            ("LogoutAndQuitBtn", login.LoginPage_LogoutWalletAndQuitBtnPressed), ("ResetPasswordBtn", login.ResetPasswordBtnPressed) })
+            Add<UnityEngine.UI.Button>(label, login.Get<GameObject>("loginWithPasswordContainer").transform).onClick.AddListener(click);
         // The auth kit sits under Web3, which keeps it (and the signed-in user) across scene loads.
         Add<Sylatia.Web3>("Web3", null, w => { w.authKit = Add<MoralisAppManager>("MoralisAppManager", w.transform).gameObject; w.view = login.gameObject; });
         Add<GameMessageUI>("GameMessageUI", canvas.transform);

@@ -16,6 +16,8 @@ public class AccountTests : GameTest
     static string Message(LoginUI ui) => ui.Get<TextMeshProUGUI>("feedbackMessageText").text;
     static string Scene() => SceneManager.GetActiveScene().name;
     static MoralisUser StoredUser(string name) => MoralisStore.Rows<MoralisUser>().Find(u => u.username == name);
+    static void Press(LoginUI ui, string button) =>
+        ui.Get<GameObject>("loginWithPasswordContainer").transform.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 
     static void Type(LoginUI ui, string user, string password, string email = null)
     {
@@ -97,7 +99,6 @@ public class AccountTests : GameTest
         Assert.Equal("Incorrect Username or Password.", Message(ui));
         Assert.Equal("Login", Scene());
 
-        Field(ui, "createPasswordInput").contentType = Field(ui, "loginPasswordInput").contentType = TMP_InputField.ContentType.Password;
         ui.passwordEyeBtn.onClick.Invoke();
         Assert.Equal(TMP_InputField.ContentType.Standard, Field(ui, "createPasswordInput").contentType);
         Assert.Equal(TMP_InputField.ContentType.Standard, Field(ui, "loginPasswordInput").contentType);
@@ -187,7 +188,7 @@ public class AccountTests : GameTest
         MoralisStore.AddUser("erin", "pw", "erin@example.com");
         var ui = Login();
         Field(ui, "createEmailInput").text = email;
-        ui.ResetPasswordBtnPressed();
+        Press(ui, "ResetPasswordBtn");
         EngineHost.Frame();
         Assert.Equal(message, Message(ui));
         Assert.Equal(message.StartsWith("Account") ? 1 : 0, MoralisStore.PasswordResetEmails.Count);
@@ -201,9 +202,13 @@ public class AccountTests : GameTest
         var ui = Login();
         Type(ui, "bob", "pw");
         ui.loginWithPasswordBtn.onClick.Invoke();
-        ui.LoginPage_LogoutWalletBtnPressed();
+        Press(ui, "LogoutBtn");
         Assert.False(MoralisAppManager.Instance.IsLoggedIn());
         Assert.False(EngineHost.QuitRequested);
+        ui.loginWithPasswordBtn.onClick.Invoke();
+        Press(ui, "LogoutAndQuitBtn");
+        Assert.False(MoralisAppManager.Instance.IsLoggedIn());
+        Assert.True(EngineHost.QuitRequested);
 
         ui.loginWithPasswordBtn.onClick.Invoke();
         LobbyPlayer();
@@ -212,6 +217,5 @@ public class AccountTests : GameTest
         EngineHost.Frame();
         Assert.False(MoralisAppManager.Instance.IsLoggedIn());
         Assert.Null(MoralisStore.CurrentUser);
-        Assert.True(EngineHost.QuitRequested);
     }
 }
