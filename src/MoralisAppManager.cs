@@ -56,6 +56,7 @@ public class MoralisAppManager : AuthenticationKit
     async void HandleOnConnected()
     {
         user = await Moralis.GetUserAsync();
+        IsGuest = false;
         Debug.Log("MoralisAppManager: Connected as " + user.username);
         if (linkingUser != null)
         {
@@ -152,6 +153,7 @@ public class MoralisAppManager : AuthenticationKit
         if (user != null)
         {
             State = AuthenticationKitState.WalletSigned;
+            IsGuest = false;
             return true;
         }
         return false;

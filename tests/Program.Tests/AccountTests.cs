@@ -76,16 +76,21 @@ public class AccountTests : GameTest
         Assert.Equal("Login", Scene());
     }
 
+    // After guest play and a return to the Login scene (as the network timeout does), the account plays, not a guest.
     [Fact]
-    public void PasswordLoginLaunchesLinkedAccount()
+    public void PasswordLoginAfterGuestPlayLaunchesLinkedAccount()
     {
         MoralisStore.AddUser("bob", "pw", "bob@example.com", "0xB0B");
+        Login().loginAsGuestBtn.onClick.Invoke();
+        Assert.True(EngineHost.RunUntil(() => Scene() == "Lobby", 10f));
         var ui = Login();
         ui.showLoginWithPasswordContainerBtn.onClick.Invoke();
         Type(ui, "bob", "pw");
         ui.loginWithPasswordBtn.onClick.Invoke();
         Assert.Equal("Login Successful", Message(ui));
-        Assert.Equal("bob", LobbyPlayer().displayName);
+        var player = LobbyPlayer();
+        Assert.Equal("bob", player.displayName);
+        Assert.False(player.IsGuest);
     }
 
     [Fact]
