@@ -45,7 +45,8 @@ public class MoralisAppManager : AuthenticationKit
 
     protected void Awake()
     {
-        // Refreshes the stored user and launches the game each time a wallet connection completes.
+        // Refreshes the stored user and, unless a link is refused, launches the game each time a
+        // wallet connection completes.
         OnConnected.AddListener(HandleOnConnected);
     }
 
@@ -60,7 +61,14 @@ public class MoralisAppManager : AuthenticationKit
         Debug.Log("MoralisAppManager: Connected as " + user.username);
         if (linkingUser != null)
         {
-            await FinishLinkingToWallet(user);
+            var results = await FinishLinkingToWallet(user);
+            linkingUser = null;
+            if (!results.success)
+            {
+                LoginUI.Instance.ShowLoginWithPasswordPage();
+                LoginUI.Instance.SetFeedbackMsg(results.message);
+                return;
+            }
             user = await Moralis.GetUserAsync();
         }
         LaunchGame();
@@ -182,9 +190,9 @@ public class MoralisAppManager : AuthenticationKit
     {
 
         Debug.Log("LinkAccountToWallet, " + State.ToString());
-        // The account of the given username and password, kept so FinishLinkingToWallet can link
-        // it after the wallet login replaces the current user.
-        linkingUser = await Moralis.LogInAsync(username, password);
+        // Kept so FinishLinkingToWallet can link it after the wallet login replaces the current
+        // user.
+        linkingUser = user;
         if (MoralisAppManager.Instance.IsConnected())
         {
             MoralisAppManager.Instance.Disconnect();
