@@ -263,16 +263,34 @@ public class LoginUI : UIBase
         CreateAccountOrLoginUI.SetActive(false);
 
         // Without a session the wallet login comes first; with one, the account is created
-        // directly and the returned task is not awaited.
+        // directly.
         if (!MoralisAppManager.Instance.IsLoggedIn())
         {
             // The account is created with the typed details once the wallet has signed in.
-            MoralisAppManager.Instance.OnConnected.AddListener(() => MoralisAppManager.Instance.CreateNewAccount(createEmailInput.text, createPasswordInput.text, userNameInput.text));
+            MoralisAppManager.Instance.OnConnected.RemoveListener(CreateAccountWithWallet);
+            MoralisAppManager.Instance.OnConnected.AddListener(CreateAccountWithWallet);
+            MoralisAppManager.Instance.creatingAccount = true;
             MoralisAppManager.Instance.LoginWithWallet();
         }
         else
         {
-            MoralisAppManager.Instance.CreateNewAccount(createEmailInput.text, createPasswordInput.text, userNameInput.text);
+            CreateAccountWithWallet();
+        }
+    }
+
+    // A created account is launched; a refusal is shown on the create page.
+    async void CreateAccountWithWallet()
+    {
+        MoralisAppManager.Instance.OnConnected.RemoveListener(CreateAccountWithWallet);
+        var result = await MoralisAppManager.Instance.CreateNewAccount(createEmailInput.text, createPasswordInput.text, userNameInput.text);
+        if (result.success)
+        {
+            MoralisAppManager.Instance.LaunchGame();
+        }
+        else
+        {
+            ShowCreateAccountPageBtnPressed();
+            SetFeedbackMsg(result.message);
         }
     }
 

@@ -23,6 +23,9 @@ public class MoralisAppManager : AuthenticationKit
 
     public MoralisUser linkingUser;
 
+    // Set while the create page waits for the wallet; the create page then launches the game.
+    public bool creatingAccount;
+
     /// <summary>
     /// Uses the component already in the scene, or creates a new GameObject carrying one, so
     /// callers never get null.
@@ -45,8 +48,8 @@ public class MoralisAppManager : AuthenticationKit
 
     protected void Awake()
     {
-        // Refreshes the stored user and, unless a link is refused, launches the game each time a
-        // wallet connection completes.
+        // Refreshes the stored user and, unless a link is refused or the create page launches it,
+        // launches the game each time a wallet connection completes.
         OnConnected.AddListener(HandleOnConnected);
     }
 
@@ -71,7 +74,10 @@ public class MoralisAppManager : AuthenticationKit
             }
             user = await Moralis.GetUserAsync();
         }
-        LaunchGame();
+        if (creatingAccount)
+            creatingAccount = false;
+        else
+            LaunchGame();
     }
 
     public void SetUser(MoralisUser connectedUser)

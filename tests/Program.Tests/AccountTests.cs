@@ -196,14 +196,27 @@ public class AccountTests : GameTest
         Assert.Null(StoredUser("bob").ethAddress);
     }
 
+    // Pressed twice, the account is created once after the wallet signs in; a taken name stays on the create page,
+    // and the next press creates the account from the typed details and launches it.
     [Fact]
     public void CreateWithWalletUsesTypedDetailsAfterSignIn()
     {
+        MoralisStore.AddUser("taken", "x");
         var ui = Login();
-        Type(ui, "dave", "pw", "dave@example.com");
+        ui.showCreateAccountPageBtn.onClick.Invoke();
+        Type(ui, "taken", "pw", "dave@example.com");
+        ui.createWithWalletBtn.onClick.Invoke();
         ui.createWithWalletBtn.onClick.Invoke();
         AuthenticationKit.WalletAddress = "0xDA";
+        EngineHost.Run(1f);
+        Assert.Equal("Account already exists for this username.", Message(ui));
+        Assert.True(Shown(ui, "CreateAccountOrLoginUI"));
+        Assert.Equal("Login", Scene());
+
+        Field(ui, "userNameInput").text = "dave";
+        ui.createWithWalletBtn.onClick.Invoke();
         Assert.Equal("dave", LobbyPlayer().displayName);
+        Assert.Equal(2, MoralisStore.CloudCalls.FindAll(c => c == "User_CreateNewAccountWithWallet").Count);
         var stored = StoredUser("dave");
         Assert.Equal(("dave@example.com", "0xda"), (stored.email, stored.ethAddress));
     }

@@ -13,6 +13,7 @@ namespace UnityEngine.Events
         List<UnityAction> calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { if (call != null) calls.Add(call); }
+        public void RemoveListener(UnityAction call) { calls.RemoveAll(c => c == call); }
         public void RemoveAllListeners() { calls.Clear(); }
 
         // Listeners added or removed while invoking take effect from the next Invoke.
