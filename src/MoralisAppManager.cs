@@ -23,6 +23,9 @@ public class MoralisAppManager : AuthenticationKit
 
     public MoralisUser linkingUser;
 
+    // Set while the create page waits for the wallet; the create page then launches the game.
+    public bool creatingAccount;
+
     /// <summary>
     /// Uses the component already in the scene, or creates a new GameObject carrying one, so
     /// callers never get null.
@@ -45,7 +48,8 @@ public class MoralisAppManager : AuthenticationKit
 
     protected void Awake()
     {
-        // Refreshes the stored user and launches the game each time a wallet connection completes.
+        // Refreshes the stored user and, unless a link is refused or the create page launches it,
+        // launches the game each time a wallet connection completes.
         OnConnected.AddListener(HandleOnConnected);
     }
 
@@ -56,13 +60,24 @@ public class MoralisAppManager : AuthenticationKit
     async void HandleOnConnected()
     {
         user = await Moralis.GetUserAsync();
+        IsGuest = false;
         Debug.Log("MoralisAppManager: Connected as " + user.username);
         if (linkingUser != null)
         {
-            await FinishLinkingToWallet(user);
+            var results = await FinishLinkingToWallet(user);
+            linkingUser = null;
+            if (!results.success)
+            {
+                LoginUI.Instance.ShowLoginWithPasswordPage();
+                LoginUI.Instance.SetFeedbackMsg(results.message);
+                return;
+            }
             user = await Moralis.GetUserAsync();
         }
-        LaunchGame();
+        if (creatingAccount)
+            creatingAccount = false;
+        else
+            LaunchGame();
     }
 
     public void SetUser(MoralisUser connectedUser)
@@ -152,6 +167,7 @@ public class MoralisAppManager : AuthenticationKit
         if (user != null)
         {
             State = AuthenticationKitState.WalletSigned;
+            IsGuest = false;
             return true;
         }
         return false;
@@ -180,9 +196,9 @@ public class MoralisAppManager : AuthenticationKit
     {
 
         Debug.Log("LinkAccountToWallet, " + State.ToString());
-        // The account of the given username and password, kept so FinishLinkingToWallet can link
-        // it after the wallet login replaces the current user.
-        linkingUser = await Moralis.LogInAsync(username, password);
+        // Kept so FinishLinkingToWallet can link it after the wallet login replaces the current
+        // user.
+        linkingUser = user;
         if (MoralisAppManager.Instance.IsConnected())
         {
             MoralisAppManager.Instance.Disconnect();
