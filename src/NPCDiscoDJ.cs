@@ -207,45 +207,44 @@ public class NPCDiscoDJ : NPCBase
     }
 
     /// <summary>
-    /// Sends the shockwave as a scene event through the local player rather than playing it here,
-    /// so it reaches all clients.
+    /// Spends the asking player's tickets and, when enough, sends the shockwave as a scene event
+    /// through the local player rather than playing it here, so it reaches all clients.
     /// </summary>
     private void StartTriggerShockwaveFromPlayer()
-    {
-        SceneScript.Instance.localPlayer.SendSceneEvent(
-            SceneScript.Instance.localPlayer.netIdentity,
-            "TriggerDJShockwave");
-        InteractionEnded();
-    }
-
-
-    /// <summary>
-    /// Runs where the scene event arrives; tickets are spent here and the show only plays when
-    /// SpendTickets reports enough.
-    /// </summary>
-    public void ShowShockwave()
     {
         bool isEnough = SceneScript.Instance.SpendTickets(shockCost, "NPCDiscoDJ");
 
         if (isEnough)
         {
-            // Range(0, 2) with ints excludes 2, so each pose is picked half the time.
-            if (UnityEngine.Random.Range(0, 2) == 0)
-            {
-                animator.Play("Gorila_Pose_1");
-            }
-            else
-            {
-                animator.Play("Gorila_Pose_2");
-            }
-            // The max is exclusive for ints, so any index from 0 to Count-1 can be chosen; an
-            // empty list would throw.
-            chatBubble.ShowBubbleText(djTexts[UnityEngine.Random.Range(0, djTexts.Count)]);
+            SceneScript.Instance.localPlayer.SendSceneEvent(
+                SceneScript.Instance.localPlayer.netIdentity,
+                "TriggerDJShockwave");
         }
         else
         {
             chatBubble.ShowBubbleText("No dough, no show, bro");
         }
+        InteractionEnded();
+    }
+
+
+    /// <summary>
+    /// Runs where the scene event arrives and plays the show; the asking player has already paid.
+    /// </summary>
+    public void ShowShockwave()
+    {
+        // Range(0, 2) with ints excludes 2, so each pose is picked half the time.
+        if (UnityEngine.Random.Range(0, 2) == 0)
+        {
+            animator.Play("Gorila_Pose_1");
+        }
+        else
+        {
+            animator.Play("Gorila_Pose_2");
+        }
+        // The max is exclusive for ints, so any index from 0 to Count-1 can be chosen; an
+        // empty list would throw.
+        chatBubble.ShowBubbleText(djTexts[UnityEngine.Random.Range(0, djTexts.Count)]);
     }
 
     /// <summary>
