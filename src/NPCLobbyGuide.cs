@@ -158,6 +158,7 @@ public class NPCLobbyGuide : NPCBase
     /// </summary>
     IEnumerator TravelToDestination(Transform destination)
     {
+        destinationReached = false;
         SceneScript.Instance.setCurrentInteractableAction("");
         colliderDetector.SetActive(false);
         animator.Play("CuteA");
@@ -173,8 +174,8 @@ public class NPCLobbyGuide : NPCBase
     }
 
     /// <summary>
-    /// destinationReached is never reset in the code shown, so only the first arrival runs the
-    /// farewell; later trips skip it.
+    /// destinationReached is reset when a trip starts, so each trip's first arrival runs the
+    /// farewell once.
     /// </summary>
     public override void EventHandler(string eventName)
     {

@@ -103,20 +103,24 @@ public class LobbyTests : GameTest
         EngineHost.TriggerEnter(trigger, Body(player));
         Assert.StartsWith("Welcome Traveler!", Bubble(guide));
         EngineHost.TriggerExit(trigger, Body(player));
-        EngineHost.TriggerEnter(trigger, Body(player));
-        Assert.Equal("Hello again.  How may I help you?", Bubble(guide));
-        Press(KeyCode.F);
-        Assert.True(guide.Get<GameObject>("interactionContainerUI").activeInHierarchy);
-        GameObject.Find("Directions").GetComponent<Button>().onClick.Invoke();
-        Assert.True(guide.Get<GameObject>("portalsDirectionsUI").activeSelf);
-        GameObject.Find("Carnival").GetComponent<Button>().onClick.Invoke();
-        Assert.Equal("Follow me to the Carnival!", Bubble(guide));
-        Assert.False(trigger.gameObject.activeSelf);
-        Assert.True(EngineHost.RunUntil(() => Bubble(guide).StartsWith("We have arrived!"), 15f));
-        var portal = guide.Get<Transform>("portalPositionCarnival").position;
-        Assert.InRange((guide.transform.position - portal).magnitude, 0f, 0.3f);
-        EngineHost.Run(6.5f);
-        Assert.True(trigger.gameObject.activeSelf);
+        // Two trips in a row: each ends with the farewell at its portal and the guide can be talked to again.
+        foreach (var (button, portal) in new[] { ("Carnival", "portalPositionCarnival"), ("Disco", "portalPositionDisco") })
+        {
+            EngineHost.TriggerEnter(trigger, Body(player));
+            Assert.Equal("Hello again.  How may I help you?", Bubble(guide));
+            Press(KeyCode.F);
+            Assert.True(guide.Get<GameObject>("interactionContainerUI").activeInHierarchy);
+            GameObject.Find("Directions").GetComponent<Button>().onClick.Invoke();
+            Assert.True(guide.Get<GameObject>("portalsDirectionsUI").activeSelf);
+            GameObject.Find(button).GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("Follow me to the " + button + "!", Bubble(guide));
+            Assert.False(trigger.gameObject.activeSelf);
+            Assert.True(EngineHost.RunUntil(() => Bubble(guide).StartsWith("We have arrived!"), 15f));
+            Assert.InRange((guide.transform.position - guide.Get<Transform>(portal).position).magnitude, 0f, 0.3f);
+            EngineHost.Run(6.5f);
+            Assert.True(trigger.gameObject.activeSelf);
+            EngineHost.TriggerExit(trigger, Body(player));
+        }
         Assert.Empty(EngineHost.Exceptions);
     }
 
