@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class TopMenuUI : UIBase
 {
-    public enum UIMenuItem { MAP, CHAT, NICKNAME, SETTINGS }
+    public enum UIMenuItem { SETTINGS, MAP, CHAT, NICKNAME }
 
     private static TopMenuUI instance;
     public static TopMenuUI Instance

@@ -193,10 +193,11 @@ public class UiTests : GameTest
     {
         var player = Host("Lobby");
         Press(KeyCode.Escape);
+        // F4 (SETTINGS) opens the settings panel, topUIElements[0]; F1-F3 the other three.
         for (int i = 0; i < 4; i++)
         {
             Press(KeyCode.F1 + i);
-            Assert.Equal(Only(i), Open());
+            Assert.Equal(Only((i + 1) % 4), Open());
         }
         Press(KeyCode.Escape);
         Assert.Equal(Only(-1), Open());
