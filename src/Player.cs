@@ -682,16 +682,14 @@ public class Player : MirrorIgnorancePlayer
 
     async void ServerAddScoreToLeaderboard(string userId, string username, uint score, string game)
     {
-        uint season = await Game_LeaderboardHistory.GetLatestSeason();
         foreach (string board in new[] { game, "SeasonTotalTickets" })
         {
-            Game_LeaderboardHistory row = await ServerGetLeaderboardRow(userId, board, season);
+            Game_Leaderboard row = await ServerGetLeaderboardRow(userId, board);
             if (row == null)
             {
-                row = MoralisUnity.Moralis.Create<Game_LeaderboardHistory>();
+                row = MoralisUnity.Moralis.Create<Game_Leaderboard>();
                 row.userId = userId;
                 row.game = board;
-                row.season = season;
             }
             row.username = username;
             row.score += score;
@@ -699,9 +697,9 @@ public class Player : MirrorIgnorancePlayer
         }
     }
 
-    async Task<Game_LeaderboardHistory> ServerGetLeaderboardRow(string userId, string game, uint season)
+    async Task<Game_Leaderboard> ServerGetLeaderboardRow(string userId, string game)
     {
-        return await (await MoralisUnity.Moralis.Query<Game_LeaderboardHistory>()).WhereEqualTo("userId", userId).WhereEqualTo("game", game).WhereEqualTo("season", season).FirstAsync();
+        return await (await MoralisUnity.Moralis.Query<Game_Leaderboard>()).WhereEqualTo("userId", userId).WhereEqualTo("game", game).FirstAsync();
     }
 
     [Command]
@@ -712,7 +710,7 @@ public class Player : MirrorIgnorancePlayer
 
     async void ServerGetUserLeaderboardScore(NetworkIdentity identity, string game)
     {
-        Game_LeaderboardHistory row = await ServerGetLeaderboardRow(identity.GetComponent<Player>().userId, game, await Game_LeaderboardHistory.GetLatestSeason());
+        Game_Leaderboard row = await ServerGetLeaderboardRow(identity.GetComponent<Player>().userId, game);
         Target_SetClientGameLeaderboardScore(identity.connectionToClient, game, row != null ? row.score : 0);
     }
 
@@ -725,7 +723,7 @@ public class Player : MirrorIgnorancePlayer
 
     async void ServerGetGameLeaderboard(NetworkIdentity identity, int in_topX, string game)
     {
-        IEnumerable<Game_LeaderboardHistory> rows = await Game_LeaderboardHistory.GetGameLeader(game, in_topX);
+        IEnumerable<Game_Leaderboard> rows = await (await MoralisUnity.Moralis.Query<Game_Leaderboard>()).Limit(in_topX).OrderByDescending("score").WhereEqualTo("game", game).FindAsync();
         Target_SetClientGameLeaderboardTopX(identity.connectionToClient, rows.Select(r => new Game_Leaderboard_Client { score = r.score, userId = r.userId, username = r.username, game = r.game }).ToList());
     }
 

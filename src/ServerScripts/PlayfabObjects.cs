@@ -49,6 +49,18 @@ namespace ServerScripts
         }
     }
 
+    /// <summary>
+    /// The current season's running score of a user on one board; closed seasons are kept in
+    /// Game_LeaderboardHistory.
+    /// </summary>
+    public class Game_Leaderboard : SylatiaMoralisObject
+    {
+        public uint score;
+        public string userId;
+        public string username;
+        public string game;
+    }
+
     public class Game_LeaderboardHistory : SylatiaMoralisObject
     {
         public uint score;

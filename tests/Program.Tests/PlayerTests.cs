@@ -162,13 +162,14 @@ public class PlayerTests : GameTest
     public void J16_ScoresGoToGameAndSeasonTotalAndShowOnTheBoard()
     {
         var p = Host("Lobby");
+        foreach (var (user, score, season) in new[] { ("Old Champ", 120u, 2u), ("Older Champ", 300u, 1u) })
+            new Game_LeaderboardHistory { userId = user, username = user, score = score, season = season, game = "SeasonTotalTickets" }.SaveAsync();
         p.AddLeaderboardScore(p.netIdentity, p.userId, p.displayName, 4, "CarnivalGameHighStriker");
         p.AddLeaderboardScore(p.netIdentity, p.userId, p.displayName, 5, "CarnivalGameHighStriker");
         p.AddLeaderboardScore(p.netIdentity, p.userId, p.displayName, 30, "CarnivalGamePetACat");
-        var rows = MoralisStore.Rows<Game_LeaderboardHistory>();
+        var rows = MoralisStore.Rows<Game_Leaderboard>();
         Assert.Equal(9u, rows.Single(r => r.game == "CarnivalGameHighStriker").score);
         Assert.Equal(39u, rows.Single(r => r.game == "SeasonTotalTickets").score);
-        Assert.All(rows, r => Assert.Equal(1u, r.season));
 
         var ui = LeaderboardUI.Instance;
         ui.ShowHide(true);
@@ -179,15 +180,23 @@ public class PlayerTests : GameTest
         var mine = ui.Get<LeaderboardUIItem>("player_leaderboardUIItem");
         Assert.Equal(("1", "39"), (mine.rank.text, mine.score.text));
         Assert.Single(ui.Get<GameObject>("leaderboardItemContainer").GetComponentsInChildren<LeaderboardUIItem>());
+
+        // The previous-season button shows the latest closed season's stored rows, not this season's.
+        ui.Get<UnityEngine.UI.Button>("prevSeasonBtn").onClick.Invoke();
+        EngineHost.Frame();
+        var shown = ui.Get<GameObject>("leaderboardItemContainer").GetComponentsInChildren<LeaderboardUIItem>();
+        Assert.Equal(new[] { "Old Champ:120" }, shown.Select(i => i.userName.text + ":" + i.score.text));
+        Assert.Equal("--", mine.score.text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
-    public void BoardIsLatestSeasonBestFirstAtMostTopX()
+    public void BoardIsCurrentSeasonBestFirstAtMostTopX()
     {
         var p = Host("Lobby");
-        foreach (var (user, score, season) in new[] { ("a", 10u, 2u), ("b", 30u, 2u), ("c", 20u, 2u), ("old", 99u, 1u) })
-            new Game_LeaderboardHistory { userId = user, username = user, score = score, season = season, game = "CarnivalGameMeatHunter" }.SaveAsync();
+        foreach (var (user, score) in new[] { ("a", 10u), ("b", 30u), ("c", 20u) })
+            new Game_Leaderboard { userId = user, username = user, score = score, game = "CarnivalGameMeatHunter" }.SaveAsync();
+        new Game_LeaderboardHistory { userId = "old", username = "old", score = 99, season = 1, game = "CarnivalGameMeatHunter" }.SaveAsync();
         p.AddLeaderboardScore(p.netIdentity, "a", "a", 25, "CarnivalGameMeatHunter");
         p.GetGameLeaderboard(p.netIdentity, 2, "CarnivalGameMeatHunter");
         EngineHost.Frame();
