@@ -656,7 +656,7 @@ public class Player : MirrorIgnorancePlayer
         if (cheatFound)
         {
             ServerSetCheater(userID);
-            SceneScript.Instance.HandleCheater();
+            Target_HandleCheaterInScene(identity.connectionToClient);
         }
 
         return cheatFound;

@@ -130,6 +130,25 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void RemoteCheaterIsTheOneFlaggedAndJailedThroughItsOwnConnection()
+    {
+        var host = Host("Lobby");
+        EngineHost.ConnectRemoteClient().Send(new NetworkManagerCustom.CreateMMOCharacterDetails());
+        EngineHost.Run(1f);
+        var cheater = UnityEngine.Object.FindObjectsOfType<Player>().Single(x => x != host);
+        var details = new Player.CharacterCreationDetails { userId = "u2", displayName = "Remote Rex" };
+        typeof(Player).GetMethod("SendCharDataToServer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cheater, new object[] { cheater.netIdentity, details });
+
+        // The server judges the remote's grant and sends the jail to the cheater's connection, as CheckPlayerStatus does.
+        // The host stand-in runs that TargetRpc in this one process, so no player position can tell whose client ran it.
+        cheater.GrantTickets(cheater.netIdentity, 6, "CarnivalGameHighStriker");
+        Assert.True(Record("u2").isCheater);
+        Assert.Equal(0u, Record("u2").tickets);
+        Assert.False(Record().isCheater);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void FlaggedPlayerIsJailedOnJoinAndCleanPlayerIsNot()
     {
         new Game_PlayerData { userId = "guest", isCheater = true }.SaveAsync();
