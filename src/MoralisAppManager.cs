@@ -176,7 +176,7 @@ public class MoralisAppManager : AuthenticationKit
     public async Task Logout(bool quit = false)
     {
         Debug.Log("Logout");
-        // The user is cleared only when the wallet state is signed.
+        // Only a signed wallet state is disconnected; the user is cleared either way.
         if (IsConnected())
         {
             Disconnect();
@@ -186,8 +186,8 @@ public class MoralisAppManager : AuthenticationKit
                 Debug.Log("Waiting for logout from Moralis");
                 await Task.Delay(200);
             }
-            user = null;
         }
+        user = null;
         if(quit)
             Application.Quit();
     }

@@ -259,4 +259,20 @@ public class AccountTests : GameTest
         Assert.False(MoralisAppManager.Instance.IsLoggedIn());
         Assert.Null(MoralisStore.CurrentUser);
     }
+
+    // A guest chosen while a password account waits for its wallet link plays as a guest, not as that account.
+    [Fact]
+    public void GuestAfterAbandonedWalletLinkPlaysAsGuest()
+    {
+        MoralisStore.AddUser("bob", "pw");
+        var ui = Login();
+        Type(ui, "bob", "pw");
+        ui.loginWithPasswordBtn.onClick.Invoke();
+        ui.yesLinkWalletBtn.onClick.Invoke();
+        ui.loginAsGuestBtn.onClick.Invoke();
+        var player = LobbyPlayer();
+        Assert.True(player.IsGuest);
+        Assert.Equal("guest", player.userId);
+        Assert.StartsWith("Guest ", player.displayName);
+    }
 }
