@@ -214,10 +214,10 @@ public class LoginUI : UIBase
             return;
         }
 
-        loginWithEmailBtn.interactable = false;
+        createAccountBtn.interactable = false;
 
-        // The await leaves the UI live; only the email button is disabled, so other buttons still
-        // respond while the request runs.
+        // The await leaves the UI live; only this button is disabled until the request and the
+        // sign-in that follows it have answered.
         var createAccountResult =  await MoralisAppManager.Instance.CreateNewAccount(createEmailInput.text, createPasswordInput.text,userNameInput.text);
         
 
@@ -249,6 +249,7 @@ public class LoginUI : UIBase
         {
             SetFeedbackMsg(createAccountResult.message);
         }
+        createAccountBtn.interactable = true;
     }
 
     public void CreateWithWalletBtnPressed()
@@ -507,6 +508,7 @@ public class LoginUI : UIBase
     public void HideAllPages()
     {
         createAccountContainer.SetActive(false);
+        CreateAccountOrLoginUI.SetActive(false);
         linkWalletContainer.SetActive(false);
         loginWithPasswordContainer.SetActive(false);
         loginContainer.SetActive(false);

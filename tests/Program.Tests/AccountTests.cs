@@ -275,4 +275,23 @@ public class AccountTests : GameTest
         Assert.Equal("guest", player.userId);
         Assert.StartsWith("Guest ", player.displayName);
     }
+
+    // A second press while the creation request is pending reaches no disabled button: one account, one login.
+    [Fact]
+    public void CreateAccountPressedAgainWhilePendingCreatesOnce()
+    {
+        var ui = Login();
+        ui.showCreateAccountPageBtn.onClick.Invoke();
+        Type(ui, "alice", "pw", "alice@example.com");
+        var create = MoralisStore.CloudFunctions["User_CreateNewAccount"];
+        MoralisStore.CloudFunctions["User_CreateNewAccount"] = p =>
+        {
+            MoralisStore.CloudFunctions["User_CreateNewAccount"] = create;
+            if (ui.createAccountBtn.interactable) ui.createAccountBtn.onClick.Invoke();
+            return create(p);
+        };
+        ui.createAccountBtn.onClick.Invoke();
+        Assert.Equal("alice", LobbyPlayer().displayName);
+        Assert.Single(MoralisStore.CloudCalls.FindAll(c => c == "User_CreateNewAccount"));
+    }
 }
