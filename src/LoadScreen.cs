@@ -55,7 +55,7 @@ public class LoadScreen : MonoBehaviour
     public void OnSceneLoaded(AsyncOperationHandle<SceneInstance> async)
     {
         ServerServingService.status = "ready";     
-        ServerServingService.currentScene = GameModel.Instance.getSceneToLoad();
+        ServerServingService.currentScene = GameModel.Instance != null ? GameModel.Instance.getSceneToLoad() : "Lobby";
         loadingMessage.text = "Connecting to server...";
     }
 

@@ -294,4 +294,16 @@ public class AccountTests : GameTest
         Assert.Equal("alice", LobbyPlayer().displayName);
         Assert.Single(MoralisStore.CloudCalls.FindAll(c => c == "User_CreateNewAccount"));
     }
+
+    // Started without the Login scene's GameModel, the LoadScreen falls back to the Lobby and still finishes.
+    [Fact]
+    public void LoadScreenWithoutGameModelLoadsLobbyAndFinishes()
+    {
+        Scenes.Load("LoadScreen");
+        var screen = Object.FindObjectOfType<LoadScreen>();
+        Assert.True(EngineHost.RunUntil(() => Scene() == "Lobby", 10f));
+        Assert.Empty(EngineHost.Exceptions);
+        Assert.Equal(("ready", "Lobby"), (ServerServingService.status, ServerServingService.currentScene));
+        Assert.Equal("Connecting to server...", screen.Get<TextMeshProUGUI>("loadingMessage").text);
+    }
 }
