@@ -20,6 +20,8 @@ public class WithdrawlRewardsUI : UIBase
     [SerializeField]
     public TextMeshProUGUI countdown;
 
+    Coroutine countdownRoutine;
+
     protected override void Start()
     {
         base.Start();
@@ -33,10 +35,9 @@ public class WithdrawlRewardsUI : UIBase
 
         if (in_bool)
         {
-            // StopCoroutine with a fresh enumerator does not match the running one, so opening
-            // again can leave earlier countdowns running alongside the new one.
-            StopCoroutine(RewardsCountdown());
-            StartCoroutine(RewardsCountdown());
+            // The running countdown is stopped by its handle, so only one ever runs.
+            if (countdownRoutine != null) StopCoroutine(countdownRoutine);
+            countdownRoutine = StartCoroutine(RewardsCountdown());
         }
 
         container.SetActive(in_bool);
@@ -70,8 +71,8 @@ public class WithdrawlRewardsUI : UIBase
 
         PlayerPrefs.SetString("WithdrawlRefreshEndTime", span.Ticks.ToString());
 
-        StopCoroutine(RewardsCountdown());
-        StartCoroutine(RewardsCountdown());
+        if (countdownRoutine != null) StopCoroutine(countdownRoutine);
+        countdownRoutine = StartCoroutine(RewardsCountdown());
 
 
     }

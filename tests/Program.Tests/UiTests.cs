@@ -72,6 +72,20 @@ public class UiTests : GameTest
         Assert.Equal("", W.countdown.text);
     }
 
+    // Closed and reopened within a second, the panel runs one countdown: a second of cooldown a second.
+    [Fact]
+    public void WithdrawReopenedQuicklyCountsDownOnce()
+    {
+        Host("Lobby");
+        PlayerPrefs.SetString("WithdrawlRefreshEndTime", TimeSpan.FromSeconds(60).Ticks.ToString());
+        Click("dailyRewardsBtn");
+        Run(0.5f);
+        Click("dailyRewardsBtn");
+        Click("dailyRewardsBtn");
+        Run(5.2f);
+        Assert.Equal("Withdrawl Refresh:\n00:00:55", W.countdown.text);
+    }
+
     // J35
     [Fact]
     public void SettingsQualityIsSavedAndAppliedByTheLobby()
