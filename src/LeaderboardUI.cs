@@ -111,7 +111,10 @@ public class LeaderboardUI : UIBase
             // means the selection screen is up.
             if (!string.IsNullOrEmpty(currentLeaderboardView))
             {
-                HandleLeaderboardBtnPressed(currentLeaderboardView);
+                if (isShowingPrevSeason)
+                    await ShowLeaderBoardHistory(currentLeaderboardView);
+                else
+                    HandleLeaderboardBtnPressed(currentLeaderboardView);
             }
         }
     }
@@ -296,7 +299,7 @@ public class LeaderboardUI : UIBase
 
     private const int leaderboardRankMax = 1000;
 
-    void HandlePrevSeasonBtnPressed()
+    async void HandlePrevSeasonBtnPressed()
     {
         // The button toggles between previous and current season; the label names the view the
         // next press will show.
@@ -304,7 +307,7 @@ public class LeaderboardUI : UIBase
         if (isShowingPrevSeason)
         {
             prevSeasonTxt.SetText("See\nCurrent\nSeason");
-            ShowLeaderBoardHistory(currentLeaderboardView);
+            await ShowLeaderBoardHistory(currentLeaderboardView);
         }
         else
         {
@@ -318,7 +321,7 @@ public class LeaderboardUI : UIBase
         CleanCurrentLeaderboardUI(gameName);
         // The previous season is read straight from stored history rather than through the
         // networked player, capped at the same rank limit.
-        List<Game_LeaderboardHistory> leaderBoard = await Game_LeaderboardHistory.GetGameLeader(gameName, leaderboardRankMax) as List<Game_LeaderboardHistory>;
+        List<Game_LeaderboardHistory> leaderBoard = (await Game_LeaderboardHistory.GetGameLeader(gameName, leaderboardRankMax)).ToList();
 
         for (int i = 0; i < leaderBoard.Count; i++)
         {
