@@ -259,4 +259,51 @@ public class AccountTests : GameTest
         Assert.False(MoralisAppManager.Instance.IsLoggedIn());
         Assert.Null(MoralisStore.CurrentUser);
     }
+
+    // A guest chosen while a password account waits for its wallet link plays as a guest, not as that account.
+    [Fact]
+    public void GuestAfterAbandonedWalletLinkPlaysAsGuest()
+    {
+        MoralisStore.AddUser("bob", "pw");
+        var ui = Login();
+        Type(ui, "bob", "pw");
+        ui.loginWithPasswordBtn.onClick.Invoke();
+        ui.yesLinkWalletBtn.onClick.Invoke();
+        ui.loginAsGuestBtn.onClick.Invoke();
+        var player = LobbyPlayer();
+        Assert.True(player.IsGuest);
+        Assert.Equal("guest", player.userId);
+        Assert.StartsWith("Guest ", player.displayName);
+    }
+
+    // A second press while the creation request is pending reaches no disabled button: one account, one login.
+    [Fact]
+    public void CreateAccountPressedAgainWhilePendingCreatesOnce()
+    {
+        var ui = Login();
+        ui.showCreateAccountPageBtn.onClick.Invoke();
+        Type(ui, "alice", "pw", "alice@example.com");
+        var create = MoralisStore.CloudFunctions["User_CreateNewAccount"];
+        MoralisStore.CloudFunctions["User_CreateNewAccount"] = p =>
+        {
+            MoralisStore.CloudFunctions["User_CreateNewAccount"] = create;
+            if (ui.createAccountBtn.interactable) ui.createAccountBtn.onClick.Invoke();
+            return create(p);
+        };
+        ui.createAccountBtn.onClick.Invoke();
+        Assert.Equal("alice", LobbyPlayer().displayName);
+        Assert.Single(MoralisStore.CloudCalls.FindAll(c => c == "User_CreateNewAccount"));
+    }
+
+    // Started without the Login scene's GameModel, the LoadScreen falls back to the Lobby and still finishes.
+    [Fact]
+    public void LoadScreenWithoutGameModelLoadsLobbyAndFinishes()
+    {
+        Scenes.Load("LoadScreen");
+        var screen = Object.FindObjectOfType<LoadScreen>();
+        Assert.True(EngineHost.RunUntil(() => Scene() == "Lobby", 10f));
+        Assert.Empty(EngineHost.Exceptions);
+        Assert.Equal(("ready", "Lobby"), (ServerServingService.status, ServerServingService.currentScene));
+        Assert.Equal("Connecting to server...", screen.Get<TextMeshProUGUI>("loadingMessage").text);
+    }
 }
