@@ -154,6 +154,7 @@ public class ChatBubble : MonoBehaviour
         HideAllChatBubbles();
         CurrentBubbleSize = BubbleSizes[size];
         CurrentBubbleSize.gameObject.SetActive(true);
+        CurrentBubbleSize.Container.SetActive(true);
         // Reassigned on every switch, so the font stays the same across sizes; before
         // SetFontMaterial it is null.
         CurrentBubbleSize.TextMeshRenderer.material = fontMaterial;
