@@ -60,6 +60,8 @@ public class BaseUI : MonoBehaviour
         if(isEnable)
         {
             GUIContainer.SetActive(true);
+            // A close still running is killed, so its callback cannot hide the reopened panel.
+            GUIContainer.transform.DOKill();
             // Scale is reset to zero before the tween so every open pops from nothing, even if a
             // close was mid-animation.
             GUIContainer.transform.localScale = new Vector3(0f,0f,0f);
@@ -70,8 +72,7 @@ public class BaseUI : MonoBehaviour
         }
         else
         {
-            // Deactivation waits for the shrink tween. Reopening within 0.5 s can let this
-            // callback hide the panel anyway.
+            // Deactivation waits for the shrink tween; reopening kills it first.
             GUIContainer.transform.DOScale(new Vector3(0f, 0f, 0f), 0.5f).SetEase(Ease.InQuad).OnComplete(() => GUIContainer.SetActive(false));
             ControlsController.Instance.ShowHideInputControls(true, true);
             ControlsController.Instance.ShowCursorVisibility(false);

@@ -34,6 +34,8 @@ public class MessageBaseUI : MonoBehaviour {
 
         if (isEnable) {
             GUIContainer.SetActive(true);
+            // A hide still running is killed, so its completion cannot deactivate the new message.
+            GUIContainer.transform.DOKill();
             // Resetting to zero scale makes the pop-in play every time, even when the panel is
             // already visible.
             GUIContainer.transform.localScale = new Vector3(0f, 0f, 0f);

@@ -156,6 +156,14 @@ public class LobbyTests : GameTest
         EngineHost.TriggerExit(Col("BSCNewsPortal"), Body(player));
         EngineHost.Run(1f);
         Assert.False(Panel(ui).activeSelf);
+        // Back in the portal while the panel is still shrinking: it opens and stays open.
+        EngineHost.TriggerEnter(Col("DiscoPortal"), Body(player));
+        ui.Get<Button>("NoBtn").onClick.Invoke();
+        EngineHost.Run(0.2f);
+        EngineHost.TriggerExit(Col("DiscoPortal"), Body(player));
+        EngineHost.TriggerEnter(Col("DiscoPortal"), Body(player));
+        EngineHost.Run(1f);
+        Assert.True(Panel(ui).activeSelf && Cursor.visible);
         Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
     }
 

@@ -230,6 +230,19 @@ public class UiTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    [Fact] // J37: a message shown while the last one is closing stays up
+    public void MicMessageDuringTheLastOnesCloseStaysShown()
+    {
+        Host("Lobby");
+        Press(KeyCode.M);
+        Run(5.2f);
+        Press(KeyCode.M);
+        Run(1f);
+        var panel = GameMessageUI.Instance.Get<GameObject>("GUIContainer");
+        Assert.True(panel.activeSelf);
+        Assert.Equal(1f, panel.transform.localScale.x, 3);
+    }
+
     // J38
     [Fact]
     public void VoiceReachesANearbyPlayerWhoseNameTagGrowsWhileSpeaking()
