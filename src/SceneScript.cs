@@ -303,8 +303,6 @@ public class SceneScript : MonoBehaviour
         }
         else if(eventName == "VoiceAll")
         {
-            // VoiceFriends leaves IsMuted as it was, so choosing it after VoiceNone keeps voice
-            // chat muted.
             SettingsUI.Instance.voiceChat.IsMuted = false;
             SettingsUI.Instance.voiceAllToggle.SetIsOnWithoutNotify(true);
             SettingsUI.Instance.voiceFriendsToggle.SetIsOnWithoutNotify(false);
@@ -313,6 +311,7 @@ public class SceneScript : MonoBehaviour
         }
         else if (eventName == "VoiceFriends")
         {
+            SettingsUI.Instance.voiceChat.IsMuted = false;
             SettingsUI.Instance.voiceAllToggle.SetIsOnWithoutNotify(false);
             SettingsUI.Instance.voiceFriendsToggle.SetIsOnWithoutNotify(true);
             SettingsUI.Instance.voiceDisableToggle.SetIsOnWithoutNotify(false);

@@ -271,6 +271,11 @@ public class UiTests : GameTest
         Comms.FindPlayer(local.PlayerId).IsSpeaking = true;
         Run(0.6f);
         Assert.Equal(1f, local.playerNameTag.transform.localScale.x, 3);
+
+        // Friends-only voice chosen after no voice unmutes again.
+        SceneScript.Instance.HandleSettingsEvent("VoiceNone");
+        SceneScript.Instance.HandleSettingsEvent("VoiceFriends");
+        Assert.True(!Comms.IsMuted && S.voiceFriendsToggle.isOn);
     }
 
     // J39
