@@ -53,6 +53,7 @@ public class SceneScript : MonoBehaviour
 
     protected UnityEngine.Rendering.Universal.DepthOfField dof;
     protected IEnumerator coDOF;
+    protected IEnumerator coUILoading;
     protected string currentInteractableAction { get; set; }
     protected GameObject spawnpointContainer { get; set; }
     public bool isDisableDOF { get; set; }
@@ -163,10 +164,13 @@ public class SceneScript : MonoBehaviour
         Debug.Log("SetLocalPlayer " + in_player.name);
         localPlayer = in_player;
 
-        // Stopping a fresh enumerator does not cancel an earlier DelayedUILoading, so two calls
-        // within a second run the UI loading twice.
-        StopCoroutine(DelayedUILoading());
-        StartCoroutine(DelayedUILoading());
+        // A second call within a second replaces the pending DelayedUILoading, so it runs once.
+        if (coUILoading != null)
+        {
+            StopCoroutine(coUILoading);
+        }
+        coUILoading = DelayedUILoading();
+        StartCoroutine(coUILoading);
     }
 
     public virtual void HandleCheater()
@@ -336,8 +340,8 @@ public class SceneScript : MonoBehaviour
 
     /// <summary>
     /// Depth of field is switched off for 10 or more, for any quality below high, or when
-    /// isDisableDOF is set. A non-instant change replaces any fade already running so two fades
-    /// never fight.
+    /// isDisableDOF is set. A change replaces any fade already running, so a fade never overrides a
+    /// later value.
     /// </summary>
     public void setDOF(float amount, bool isInstant = false)
     {
@@ -350,6 +354,10 @@ public class SceneScript : MonoBehaviour
         else
         {
             dof.active = true;
+            if (coDOF != null)
+            {
+                StopCoroutine(coDOF);
+            }
 
             if (isInstant)
             {
@@ -357,10 +365,6 @@ public class SceneScript : MonoBehaviour
             }
             else
             {
-                if (coDOF != null)
-                {
-                    StopCoroutine(coDOF);
-                }
                 coDOF = setDOFFade(amount);
                 StartCoroutine(coDOF);
             }
@@ -397,13 +401,13 @@ public class SceneScript : MonoBehaviour
     public virtual void MoveCam(Transform loc, float time, Ease easeType = Ease.OutQuad)
     {
         MainCamera.transform.DOLocalMove(loc.localPosition, time).SetEase(easeType);
-        MainCamera.transform.DOLocalRotateQuaternion(loc.rotation, time).SetEase(easeType);
+        MainCamera.transform.DOLocalRotateQuaternion(loc.localRotation, time).SetEase(easeType);
     }
 
     public void MoveTransform(Transform from, Transform loc, float time, Ease easeType = Ease.OutQuad)
     {
         from.DOLocalMove(loc.localPosition, time).SetEase(easeType);
-        from.DOLocalRotateQuaternion(loc.rotation, time).SetEase(easeType);
+        from.DOLocalRotateQuaternion(loc.localRotation, time).SetEase(easeType);
     }
     public Vector3 GetRandomSpawnLocation()
     {
