@@ -135,6 +135,7 @@ public class Lobby : SceneScript {
 		environment.SetActive(false);
 		mountains.SetActive(false);
 		portals.SetActive(false);
+		NPCs.SetActive(false);
 	}
 
 	/// <summary>
@@ -370,7 +371,7 @@ public class Lobby : SceneScript {
 	public void SetDoorTrigger(Suntail.Door door, bool isEnter) {
 		if (isEnter) {
 			currentDoor = door;
-			HandleSceneEvent("DoorInteractionEnabled", null);
+			HandleSceneEvent("DoorInteractionEnabled", door.gameObject);
 		} else {
 			currentDoor = null;
 			HandleSceneEvent("DoorInteractionDisabled", null);
