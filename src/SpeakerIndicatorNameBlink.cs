@@ -12,11 +12,6 @@ public class SpeakerIndicatorNameBlink : MonoBehaviour
     VoicePlayerState _state;
     IDissonancePlayer _player;
 
-    void Start()
-    {
-        StartCoroutine(DetectSpeaking());
-    }
-
     bool IsSpeaking
     {
         get
@@ -34,9 +29,10 @@ public class SpeakerIndicatorNameBlink : MonoBehaviour
         //Find the player and record it in a private variable.  This method is called when
         //your player is instantiated so the player will have been created already.
         _player = GetComponent<IDissonancePlayer>();
-        // Coroutines stop in OnDisable, so re-enabling restarts the state search; DetectSpeaking
-        // starts only in Start and does not resume.
+        // Coroutines stop in OnDisable, so re-enabling restarts the state search and the speaking
+        // poll.
         StartCoroutine(FindPlayerState());
+        StartCoroutine(DetectSpeaking());
     }
 
     void OnDisable()
