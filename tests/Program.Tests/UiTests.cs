@@ -244,6 +244,19 @@ public class UiTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    [Fact] // J37: a message shown while the last one is closing stays up
+    public void MicMessageDuringTheLastOnesCloseStaysShown()
+    {
+        Host("Lobby");
+        Press(KeyCode.M);
+        Run(5.2f);
+        Press(KeyCode.M);
+        Run(1f);
+        var panel = GameMessageUI.Instance.Get<GameObject>("GUIContainer");
+        Assert.True(panel.activeSelf);
+        Assert.Equal(1f, panel.transform.localScale.x, 3);
+    }
+
     // J38
     [Fact]
     public void VoiceReachesANearbyPlayerWhoseNameTagGrowsWhileSpeaking()
@@ -272,6 +285,11 @@ public class UiTests : GameTest
         Comms.FindPlayer(local.PlayerId).IsSpeaking = true;
         Run(0.6f);
         Assert.Equal(1f, local.playerNameTag.transform.localScale.x, 3);
+
+        // Friends-only voice chosen after no voice unmutes again.
+        SceneScript.Instance.HandleSettingsEvent("VoiceNone");
+        SceneScript.Instance.HandleSettingsEvent("VoiceFriends");
+        Assert.True(!Comms.IsMuted && S.voiceFriendsToggle.isOn);
     }
 
     // J39
