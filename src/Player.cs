@@ -514,7 +514,9 @@ public class Player : MirrorIgnorancePlayer
         }
         playerData.lastWheelSpinTime = DateTime.UtcNow;
         await playerData.SaveAsync();
-        Rpc_SpinWheelVisually(in_player.netIdentity, UnityEngine.Random.Range(0, SpinWheelManager.Instance.ItemCount));
+        int item = UnityEngine.Random.Range(0, SpinWheelManager.Instance.ItemCount);
+        Rpc_SpinWheelVisually(in_player.netIdentity, item);
+        ServerAddTicketsToPlayer(in_player, SpinWheelManager.Instance.GetItemRewards(item), "DailyBonusWheel");
     }
 
     // The player's record, created on first use.
@@ -804,7 +806,6 @@ public class Player : MirrorIgnorancePlayer
             {
                 SpinWheelManager.Instance.ShowWinAfterDoneSpin = true;
                 SpinWheelManager.Instance.ClientSpin(item);
-                player.GrantTickets(player.netIdentity, SpinWheelManager.Instance.GetItemRewards(item), "DailyBonusWheel");
             }
     }
 

@@ -26,6 +26,17 @@ public class PlayerTests : GameTest
         return SceneScript.Instance.localPlayer;
     }
 
+    // A second player joins through its own client, which sends its user id and name to the server.
+    static Player Remote(Player host, string userId)
+    {
+        EngineHost.ConnectRemoteClient().Send(new NetworkManagerCustom.CreateMMOCharacterDetails());
+        EngineHost.Run(1f);
+        var other = UnityEngine.Object.FindObjectsOfType<Player>().Single(x => x != host);
+        var details = new Player.CharacterCreationDetails { userId = userId, displayName = "Remote Rex" };
+        typeof(Player).GetMethod("SendCharDataToServer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(other, new object[] { other.netIdentity, details });
+        return other;
+    }
+
     [Fact]
     public void J7_JoinAppliesNameAndLooksThroughTheServer()
     {
@@ -261,6 +272,16 @@ public class PlayerTests : GameTest
         EngineHost.Run(16f);
         Assert.Equal(won + "x", Text(TopMenuUI.Instance, "blueTicketNum"));
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void WheelTicketsArePaidByTheServerForItsOwnPick()
+    {
+        var host = Carnival();
+        var remote = Remote(host, "u2");
+        remote.PlayerTrySpinServerWheel(remote.netIdentity);
+        Assert.Contains(Record("u2").tickets, Enumerable.Range(0, SpinWheelManager.Instance.ItemCount).Select(SpinWheelManager.Instance.GetItemRewards));
+        Assert.Equal(0u, Record().tickets);
     }
 
     [Fact]
