@@ -307,7 +307,7 @@ public class Player : MirrorIgnorancePlayer
 
     void HandlePlayerMovement()
     {
-        if (CF2Input.activeRig != null)
+        if (CF2Input.activeRig != null && isLocalPlayer)
         {
             if (CF2Input.GetButtonUp("Change Speeds") || CF2Input.GetButtonUp("Horizontal") || CF2Input.GetButtonUp("Vertical"))
             {
@@ -357,7 +357,7 @@ public class Player : MirrorIgnorancePlayer
         HandlePlayerMovement();
         HandlePlayerNameDisplay();
 
-        if (CF2Input.activeRig != null)
+        if (CF2Input.activeRig != null && isLocalPlayer)
         {
             if (CF2Input.GetButtonDown("Interact"))
                 SceneScript.Instance.HandleControlsEvent("InteractBtnPressed");

@@ -56,6 +56,28 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void OnlyTheLocalPlayerActsOnTheUsersInput()
+    {
+        var p = Carnival();
+        var remote = Remote(p, "u2");
+        bool Plays(Player x, AnimationClip clip) => x.GetComponent<Animancer.AnimancerComponent>().IsPlaying(clip);
+        int presses = EngineHost.Logs.Count;
+        EngineHost.SetButton("Interact", true);
+        EngineHost.Frame();
+        Assert.Single(EngineHost.Logs.Skip(presses), l => l.message.StartsWith("currentInteractableAction"));
+        EngineHost.SetButton("Interact", false);
+        EngineHost.SetButton("Emote_Wave", true);
+        EngineHost.Frame();
+        Assert.True(Plays(p, p.playerAnimations.emote_wave));
+        Assert.False(Plays(remote, remote.playerAnimations.emote_wave));
+        EngineHost.SetButton("Emote_Wave", false);
+        EngineHost.SetButton("Vertical", true);
+        EngineHost.Frame();
+        Assert.False(Plays(remote, remote.playerAnimations.walk));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void J10_ChangeAvatarReplacesThePlayer()
     {
         var p = Host("Lobby");
