@@ -332,14 +332,12 @@ public class CharacterHero : CharacterStats
 
     protected virtual void UpdateCooldown()
     {
-        // Only the buttons array is checked; cooldowns always has three slots, so fewer than three
-        // buttons leads to an out-of-range index.
         if (this.skillButtons.Length == 0)
         {
             return;
         }
 
-        for (int i = 0; i < this.cooldowns.Length; i++)
+        for (int i = 0; i < this.skillButtons.Length; i++)
         {
             if (this.cooldowns[i] > 0)
             {

@@ -95,6 +95,22 @@ public class HeroTests : GameTest
     }
 
     [Fact]
+    public void HeroWithTwoSkillButtonsCastsAndCoolsDown()
+    {
+        Scenes.Load("HackAndSlash");
+        var hero = Object.FindObjectOfType<CharacterMelee>();
+        hero.skillButtons = hero.skillButtons.Take(2).ToArray();
+        hero.skillSettings = hero.skillSettings.Take(2).ToArray();
+        EngineHost.Run(1f);
+        var skill = hero.skillButtons[1];
+        skill.PressFinger(Vector2.zero);
+        skill.ReleaseFinger();
+        EngineHost.Run(1f);
+        Assert.Equal("3", skill.text);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void PetAdoptedByItsTriggerFollowsThePlayerAndThePreviousOneParks()
     {
         var player = Host("CharacterTest");
