@@ -19,7 +19,7 @@ public class MultiplayerManager : MonoBehaviour
     {
         // Keeps only the first manager; later copies destroy themselves before activating
         // anything.
-        if (instance != null)
+        if (instance != null && instance != this)
         {
             Destroy(gameObject);
             return;

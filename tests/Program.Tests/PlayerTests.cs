@@ -77,6 +77,20 @@ public class PlayerTests : GameTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    // Another script on the manager's object, whose Awake reads the manager before the manager's own Awake runs.
+    class ManagerReader : MonoBehaviour { void Awake() => _ = MultiplayerManager.Instance; }
+
+    [Fact]
+    public void MultiplayerManagerReadBeforeItsAwakeStaysAndActivatesItsObjects()
+    {
+        var net = new GameObject("Net");
+        net.SetActive(false);
+        var manager = SceneKit.Add<ManagerReader>("Multiplayer", null, r => r.gameObject.AddComponent<MultiplayerManager>().gameObjects = new[] { net }).GetComponent<MultiplayerManager>();
+        EngineHost.Frame();
+        Assert.True(net.activeSelf);
+        Assert.True(manager != null && MultiplayerManager.Instance == manager);
+    }
+
     [Fact]
     public void J10_ChangeAvatarReplacesThePlayer()
     {
