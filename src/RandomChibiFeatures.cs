@@ -153,6 +153,8 @@ public class RandomChibiFeatures : MonoBehaviour
                 currentEyeMatR = eyeMats03[eyeColorIndex];
                 break;
         }
+        eyeSetsL[eyeTypeIndex].GetComponent<Renderer>().material = currentEyeMatL;
+        eyeSetsR[eyeTypeIndex].GetComponent<Renderer>().material = currentEyeMatR;
 
         for (int i = 0; i < hairSets.Count; i++)
         {

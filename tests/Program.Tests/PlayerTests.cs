@@ -48,10 +48,14 @@ public class PlayerTests : GameTest
         EngineHost.ConnectRemoteClient().Send(new NetworkManagerCustom.CreateMMOCharacterDetails());
         EngineHost.Run(1f);
         var other = UnityEngine.Object.FindObjectsOfType<Player>().Single(x => x != p);
-        var details = new Player.CharacterCreationDetails { userId = "u2", displayName = "Remote Rex", faceIndex = 2 };
+        var details = new Player.CharacterCreationDetails { userId = "u2", displayName = "Remote Rex", faceIndex = 2, eyeTypeIndex = 1, eyeColorIndex = 2 };
         typeof(Player).GetMethod("SendCharDataToServer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(other, new object[] { other.netIdentity, details });
         Assert.Equal(("Remote Rex", "u2"), (other.playerNameTag.text, other.userId));
-        Assert.Equal(new[] { false, false, true }, other.Get<RandomChibiFeatures>("chibiFeatures").Get<List<GameObject>>("faces").Select(f => f.activeSelf));
+        var chibi = other.Get<RandomChibiFeatures>("chibiFeatures");
+        Assert.Equal(new[] { false, false, true }, chibi.Get<List<GameObject>>("faces").Select(f => f.activeSelf));
+        var eyeMaterial = chibi.Get<List<Material>>("eyeMats01")[2];
+        foreach (var eyes in new[] { "eyeSetsL", "eyeSetsR" })
+            Assert.Same(eyeMaterial, chibi.Get<List<GameObject>>(eyes)[1].GetComponent<Renderer>().material);
         Assert.Empty(EngineHost.Exceptions);
     }
 
