@@ -209,8 +209,8 @@ public class Player : MirrorIgnorancePlayer
         if (PlayerPrefs.HasKey("PlayerNameColor"))
         {
             Color parsedColor;
-            ColorUtility.TryParseHtmlString("#" + PlayerPrefs.GetString("PlayerNameColor"), out parsedColor);
-            playerNameTag.color = parsedColor;
+            if (ColorUtility.TryParseHtmlString("#" + PlayerPrefs.GetString("PlayerNameColor"), out parsedColor))
+                playerNameTag.color = parsedColor;
         }
     }
     public override void OnStartLocalPlayer()
@@ -226,12 +226,12 @@ public class Player : MirrorIgnorancePlayer
         }
 
         IsGuest = MoralisAppManager.Instance.IsGuest;
-        name = MoralisAppManager.Instance.GetPlayerDisplayName();
+        displayName = MoralisAppManager.Instance.GetPlayerDisplayName();
         userId = MoralisAppManager.Instance.GetUserId();
 
-        Debug.Log("The player's DisplayName profile data is: " + name);
+        Debug.Log("The player's DisplayName profile data is: " + displayName);
 
-        initChibiWithName(name, userId);
+        initChibiWithName(displayName, userId);
     }
 
     void EnableDisableBones(bool isEnable)
