@@ -28,6 +28,7 @@ public class CharacterHero : CharacterStats
     public bool lerpStopping;
     private bool canDash { get; set; }
     private bool isDashing { get; set; }
+    private Coroutine dashCoroutine { get; set; }
 
     public Transform dirMarker;
 
@@ -134,10 +135,10 @@ public class CharacterHero : CharacterStats
 
             this.StopMovementAnimation();
 
-            // StopCoroutine is given a new enumerator instance, which matches no running
-            // coroutine, so an earlier dash timer keeps running and can end a later dash early.
-            this.StopCoroutine(this.StartDash());
-            this.StartCoroutine(this.StartDash());
+            // The earlier dash timer is stopped, so it cannot end this dash early.
+            if (this.dashCoroutine != null)
+                this.StopCoroutine(this.dashCoroutine);
+            this.dashCoroutine = this.StartCoroutine(this.StartDash());
         }
     }
 
