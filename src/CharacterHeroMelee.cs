@@ -210,7 +210,7 @@ public class CharacterHeroMelee : CharacterHeroBase
             }
 
             // Melee heavy attack
-            if (CF2Input.GetButtonDown("Fire2") || CF2Input.GetButtonDown("Special")
+            if ((CF2Input.GetButtonDown("Fire2") || CF2Input.GetButtonDown("Special"))
                 && !isDisableAttack && !isDisableSpecialAttack)
             {
                 PlaySpecialAttack();
