@@ -88,10 +88,10 @@ public class RandomChibiFeatures : MonoBehaviour
     public bool isMaterialsSet { get; set; }
 
     /// <summary>
-    /// Start runs once, before the first frame. If randomizeFeatures is called before then, for
-    /// example right after instantiation, this reset will clear the flag again.
+    /// Awake runs once, on creation, so a randomizeFeatures call right after instantiation keeps
+    /// its flag.
     /// </summary>
-    private void Start()
+    private void Awake()
     {
         isMaterialsSet = false;
     }
