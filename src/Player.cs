@@ -209,8 +209,8 @@ public class Player : MirrorIgnorancePlayer
         if (PlayerPrefs.HasKey("PlayerNameColor"))
         {
             Color parsedColor;
-            ColorUtility.TryParseHtmlString("#" + PlayerPrefs.GetString("PlayerNameColor"), out parsedColor);
-            playerNameTag.color = parsedColor;
+            if (ColorUtility.TryParseHtmlString("#" + PlayerPrefs.GetString("PlayerNameColor"), out parsedColor))
+                playerNameTag.color = parsedColor;
         }
     }
     public override void OnStartLocalPlayer()
@@ -226,12 +226,12 @@ public class Player : MirrorIgnorancePlayer
         }
 
         IsGuest = MoralisAppManager.Instance.IsGuest;
-        name = MoralisAppManager.Instance.GetPlayerDisplayName();
+        displayName = MoralisAppManager.Instance.GetPlayerDisplayName();
         userId = MoralisAppManager.Instance.GetUserId();
 
-        Debug.Log("The player's DisplayName profile data is: " + name);
+        Debug.Log("The player's DisplayName profile data is: " + displayName);
 
-        initChibiWithName(name, userId);
+        initChibiWithName(displayName, userId);
     }
 
     void EnableDisableBones(bool isEnable)
@@ -307,7 +307,7 @@ public class Player : MirrorIgnorancePlayer
 
     void HandlePlayerMovement()
     {
-        if (CF2Input.activeRig != null)
+        if (CF2Input.activeRig != null && isLocalPlayer)
         {
             if (CF2Input.GetButtonUp("Change Speeds") || CF2Input.GetButtonUp("Horizontal") || CF2Input.GetButtonUp("Vertical"))
             {
@@ -357,7 +357,7 @@ public class Player : MirrorIgnorancePlayer
         HandlePlayerMovement();
         HandlePlayerNameDisplay();
 
-        if (CF2Input.activeRig != null)
+        if (CF2Input.activeRig != null && isLocalPlayer)
         {
             if (CF2Input.GetButtonDown("Interact"))
                 SceneScript.Instance.HandleControlsEvent("InteractBtnPressed");
@@ -514,7 +514,9 @@ public class Player : MirrorIgnorancePlayer
         }
         playerData.lastWheelSpinTime = DateTime.UtcNow;
         await playerData.SaveAsync();
-        Rpc_SpinWheelVisually(in_player.netIdentity, UnityEngine.Random.Range(0, SpinWheelManager.Instance.ItemCount));
+        int item = UnityEngine.Random.Range(0, SpinWheelManager.Instance.ItemCount);
+        Rpc_SpinWheelVisually(in_player.netIdentity, item);
+        ServerAddTicketsToPlayer(in_player, SpinWheelManager.Instance.GetItemRewards(item), "DailyBonusWheel");
     }
 
     // The player's record, created on first use.
@@ -804,7 +806,6 @@ public class Player : MirrorIgnorancePlayer
             {
                 SpinWheelManager.Instance.ShowWinAfterDoneSpin = true;
                 SpinWheelManager.Instance.ClientSpin(item);
-                player.GrantTickets(player.netIdentity, SpinWheelManager.Instance.GetItemRewards(item), "DailyBonusWheel");
             }
     }
 

@@ -26,6 +26,17 @@ public class PlayerTests : GameTest
         return SceneScript.Instance.localPlayer;
     }
 
+    // A second player joins through its own client, which sends its user id and name to the server.
+    static Player Remote(Player host, string userId)
+    {
+        EngineHost.ConnectRemoteClient().Send(new NetworkManagerCustom.CreateMMOCharacterDetails());
+        EngineHost.Run(1f);
+        var other = UnityEngine.Object.FindObjectsOfType<Player>().Single(x => x != host);
+        var details = new Player.CharacterCreationDetails { userId = userId, displayName = "Remote Rex" };
+        typeof(Player).GetMethod("SendCharDataToServer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(other, new object[] { other.netIdentity, details });
+        return other;
+    }
+
     [Fact]
     public void J7_JoinAppliesNameAndLooksThroughTheServer()
     {
@@ -37,11 +48,51 @@ public class PlayerTests : GameTest
         EngineHost.ConnectRemoteClient().Send(new NetworkManagerCustom.CreateMMOCharacterDetails());
         EngineHost.Run(1f);
         var other = UnityEngine.Object.FindObjectsOfType<Player>().Single(x => x != p);
-        var details = new Player.CharacterCreationDetails { userId = "u2", displayName = "Remote Rex", faceIndex = 2 };
+        var details = new Player.CharacterCreationDetails { userId = "u2", displayName = "Remote Rex", faceIndex = 2, eyeTypeIndex = 1, eyeColorIndex = 2 };
         typeof(Player).GetMethod("SendCharDataToServer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(other, new object[] { other.netIdentity, details });
         Assert.Equal(("Remote Rex", "u2"), (other.playerNameTag.text, other.userId));
-        Assert.Equal(new[] { false, false, true }, other.Get<RandomChibiFeatures>("chibiFeatures").Get<List<GameObject>>("faces").Select(f => f.activeSelf));
+        var chibi = other.Get<RandomChibiFeatures>("chibiFeatures");
+        Assert.Equal(new[] { false, false, true }, chibi.Get<List<GameObject>>("faces").Select(f => f.activeSelf));
+        var eyeMaterial = chibi.Get<List<Material>>("eyeMats01")[2];
+        foreach (var eyes in new[] { "eyeSetsL", "eyeSetsR" })
+            Assert.Same(eyeMaterial, chibi.Get<List<GameObject>>(eyes)[1].GetComponent<Renderer>().material);
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void OnlyTheLocalPlayerActsOnTheUsersInput()
+    {
+        var p = Carnival();
+        var remote = Remote(p, "u2");
+        bool Plays(Player x, AnimationClip clip) => x.GetComponent<Animancer.AnimancerComponent>().IsPlaying(clip);
+        int presses = EngineHost.Logs.Count;
+        EngineHost.SetButton("Interact", true);
+        EngineHost.Frame();
+        Assert.Single(EngineHost.Logs.Skip(presses), l => l.message.StartsWith("currentInteractableAction"));
+        EngineHost.SetButton("Interact", false);
+        EngineHost.SetButton("Emote_Wave", true);
+        EngineHost.Frame();
+        Assert.True(Plays(p, p.playerAnimations.emote_wave));
+        Assert.False(Plays(remote, remote.playerAnimations.emote_wave));
+        EngineHost.SetButton("Emote_Wave", false);
+        EngineHost.SetButton("Vertical", true);
+        EngineHost.Frame();
+        Assert.False(Plays(remote, remote.playerAnimations.walk));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // Another script on the manager's object, whose Awake reads the manager before the manager's own Awake runs.
+    class ManagerReader : MonoBehaviour { void Awake() => _ = MultiplayerManager.Instance; }
+
+    [Fact]
+    public void MultiplayerManagerReadBeforeItsAwakeStaysAndActivatesItsObjects()
+    {
+        var net = new GameObject("Net");
+        net.SetActive(false);
+        var manager = SceneKit.Add<ManagerReader>("Multiplayer", null, r => r.gameObject.AddComponent<MultiplayerManager>().gameObjects = new[] { net }).GetComponent<MultiplayerManager>();
+        EngineHost.Frame();
+        Assert.True(net.activeSelf);
+        Assert.True(manager != null && MultiplayerManager.Instance == manager);
     }
 
     [Fact]
@@ -261,6 +312,16 @@ public class PlayerTests : GameTest
         EngineHost.Run(16f);
         Assert.Equal(won + "x", Text(TopMenuUI.Instance, "blueTicketNum"));
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void WheelTicketsArePaidByTheServerForItsOwnPick()
+    {
+        var host = Carnival();
+        var remote = Remote(host, "u2");
+        remote.PlayerTrySpinServerWheel(remote.netIdentity);
+        Assert.Contains(Record("u2").tickets, Enumerable.Range(0, SpinWheelManager.Instance.ItemCount).Select(SpinWheelManager.Instance.GetItemRewards));
+        Assert.Equal(0u, Record().tickets);
     }
 
     [Fact]
