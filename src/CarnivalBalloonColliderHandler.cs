@@ -2,7 +2,7 @@ using Opsive.Shared.Events;
 using UnityEngine;
 
 /// <summary>
-/// Balloon target: any reported impact pops it and notifies the owning game once per impact.
+/// Balloon target: the first reported impact pops it and notifies the owning game once until Init.
 /// </summary>
 public class CarnivalBalloonColliderHandler : ColliderHandler
 {
@@ -17,10 +17,16 @@ public class CarnivalBalloonColliderHandler : ColliderHandler
         EventHandler.RegisterEvent<float, Vector3, Vector3, GameObject, object, Collider>(gameObject, "OnObjectImpact", OnImpact);
     }
 
+    private void OnDestroy()
+    {
+        EventHandler.UnregisterEvent<float, Vector3, Vector3, GameObject, object, Collider>(gameObject, "OnObjectImpact", OnImpact);
+    }
+
     private void OnImpact(float amount, Vector3 position, Vector3 forceDirection, GameObject attacker, object attackerObject, Collider hitCollider)
     {
-        // Becoming a trigger lets arrows pass through the popped balloon; further impacts still
-        // report pops.
+        // Becoming a trigger lets arrows pass through the popped balloon; it also marks it popped,
+        // so further impacts report no more pops.
+        if (boxCollider.isTrigger) return;
         boxCollider.isTrigger = true;
         balloonMat.enabled = false;
         popVFX.SetActive(false);
