@@ -10,6 +10,7 @@ using UnityEngine;
 public class CarnivalCharacterEnemySunriyunAnimal : CharacterEnemySunriyunAnimal
 {
     public List<Transform> wanderLocations { get; set; }
+    private Coroutine damageLockRoutine;
 
     /// <summary>
     /// wanderLocations must be non-empty before any wander or flee step, since they index into it
@@ -61,13 +62,13 @@ public class CarnivalCharacterEnemySunriyunAnimal : CharacterEnemySunriyunAnimal
                 else
                 {
                     isLockDamageAnimation = true;
-                    StartCoroutine(EndDamageAnimation());
                     RunAway();
+                    StartCoroutine(EndDamageAnimation());
                 }
             }
 
-            StopCoroutine(DamageLockDelay());
-            StartCoroutine(DamageLockDelay());
+            if (damageLockRoutine != null) StopCoroutine(damageLockRoutine);
+            damageLockRoutine = StartCoroutine(DamageLockDelay());
         }
     }
 

@@ -264,6 +264,8 @@ public class CarnivalTests : GameTest
         Assert.NotEqual(2, animals[0].GetComponentInChildren<Animator>().GetInteger("animation"));
         Swing(animals[0]);
         Assert.Equal(2, animals[0].GetComponentInChildren<Animator>().GetInteger("animation"));
+        // The surviving animal flees, and its damage animation still ends.
+        Assert.False(animals[0].Get<bool>("isLockDamageAnimation"));
         foreach (var animal in animals)
         {
             while (!animal.isDead) Swing(animal);
