@@ -145,7 +145,8 @@ public class CatBox : MonoBehaviour
 
     /// <summary>
     /// Each pass closes a box that is open and untapped, or stops it otherwise, waits 1 to 5
-    /// seconds, then opens it again; the loop checks isGameStarted only before waiting.
+    /// seconds, then opens it again and leaves it open 1 to 5 seconds; the loop checks
+    /// isGameStarted only at the start of a pass.
     /// </summary>
     public IEnumerator RandomOpenClose()
     {
@@ -167,6 +168,7 @@ public class CatBox : MonoBehaviour
             // close.
             isTappedBeforeClose = false;
             OpenBox();
+            yield return new WaitForSeconds(Random.Range(1, 5f));
         }
     }
 

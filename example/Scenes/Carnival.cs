@@ -171,7 +171,7 @@ public static partial class Scenes
                 var box = Child(root, "CatBox", new Vector3(-2.25f + 1.5f * i, 1.5f, 0f));
                 box.AddComponent<BoxCollider>();
                 box.AddComponent<Animator>().runtimeAnimatorController =
-                    Clips(("idle", 1f, null), ("open", 0.3f, "AnimEventOpened"), ("close", 0.3f, "AnimEventClosed"));
+                    Clips(("idle", 1f, null), ("stop", 1f, null), ("open", 0.3f, "AnimEventOpened"), ("close", 0.3f, "AnimEventClosed"));
                 var cat = box.AddComponent<CatBox>();
                 cat.Set("hitVFX", Child(box.transform, "HitVFX"));
                 return cat;

@@ -223,6 +223,18 @@ public class CarnivalTests : GameTest
     }
 
     [Fact]
+    public void TapACatBoxOpensAndStaysOpenUntilItCloses()
+    {
+        var booth = Open<TapACat>();
+        Play(booth);
+        var box = booth.Get<System.Collections.Generic.List<CatBox>>("catBoxes")[0];
+        Assert.True(EngineHost.RunUntil(() => box.isWinTap, 10f));
+        EngineHost.Run(0.5f);
+        Assert.True(box.isWinTap);
+        Assert.True(box.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("open"));
+    }
+
+    [Fact]
     public void TapOnAShutBoxAndAnUntappedCloseCostHearts()
     {
         var booth = Open<TapACat>();
