@@ -33,6 +33,7 @@ public class CarnivalWinResults : MonoBehaviour
 
     [SerializeField] public TextMeshProUGUI ticketWonAmount;
     [SerializeField] private AudioClip WinSuccessSFX;
+    private Coroutine autoHideRoutine;
 
     // Start is called before the first frame update
     public void Start()
@@ -43,7 +44,9 @@ public class CarnivalWinResults : MonoBehaviour
     public void ShowHide(bool isEnable)
     {
         // The container is activated in both branches so the hide tween can run; it is deactivated
-        // only when that tween completes.
+        // only when that tween completes. A pending tween is killed first, so a show cancels a
+        // hide that has not finished.
+        container.transform.DOKill();
         container.SetActive(true);
         if (isEnable)
         {
@@ -52,8 +55,7 @@ public class CarnivalWinResults : MonoBehaviour
             return;
         }
 
-        // Hiding shrinks over 0.5s before deactivating, so calling ShowHide(true) during that
-        // window still lets the pending OnComplete hide it.
+        // Hiding shrinks over 0.5s before deactivating.
         container.transform.DOScale(new Vector3(0, 0, 0), 0.5f).SetEase(Ease.OutBack).OnComplete(() => { container.SetActive(false); });
     }
 
@@ -70,8 +72,9 @@ public class CarnivalWinResults : MonoBehaviour
             SceneScript.Instance.SFX.Play();
         }
 
-        // Each call starts its own hide timer, so overlapping calls can hide a later popup early.
-        StartCoroutine(AutoHide(autoHideTime));
+        // Each call replaces the previous hide timer, so a later popup stays its full time.
+        if (autoHideRoutine != null) StopCoroutine(autoHideRoutine);
+        autoHideRoutine = StartCoroutine(AutoHide(autoHideTime));
     }
 
     private IEnumerator AutoHide(float delayTime)
