@@ -30,6 +30,7 @@ public class CarnivalGame : MonoBehaviour
     public string interactionEnabledAction { get; set; }
     protected bool gameStarted { get; set; }
     protected ObscuredInt winTicketAmount { get; set; }
+    private Coroutine sadFaceRoutine;
 
 
     public virtual void Start()
@@ -177,8 +178,8 @@ public class CarnivalGame : MonoBehaviour
             eventData.Add("game", source);
             PlayfabClient.LogEvent(eventName, eventData);
 
-            StopCoroutine(carnivalTicketAmountUI.ShowSadFace());
-            StartCoroutine(carnivalTicketAmountUI.ShowSadFace());
+            if (sadFaceRoutine != null) StopCoroutine(sadFaceRoutine);
+            sadFaceRoutine = StartCoroutine(carnivalTicketAmountUI.ShowSadFace());
             return false;
         }
     }
