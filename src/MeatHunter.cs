@@ -241,7 +241,7 @@ public class MeatHunter : CarnivalGame
     {
         animals = new List<CarnivalCharacterEnemySunriyunAnimal>();
         animalsTransformLocations = new List<Transform>();
-        // A new unnamed container is created on every round.
+        // A new unnamed container is created on every round and destroyed at its end.
         animalPrefabsContainer = new GameObject();
 
         for (int i = 0; i < animalSpawnCount; ++i)
@@ -302,8 +302,9 @@ public class MeatHunter : CarnivalGame
         AwardBlueTickets(winTicketAmount);
 
         // The animal container is destroyed and replaced so the next round spawns into an empty
-        // parent.
+        // parent; the spawn points' container goes too.
         Destroy(animalContainer);
+        Destroy(animalPrefabsContainer);
         animalContainer = new GameObject();
         animals = new List<CarnivalCharacterEnemySunriyunAnimal>();
     }
