@@ -112,9 +112,9 @@ public class BalloonPop : CarnivalGame
 
     public override void HandleCarnivalTriggerEnter(string param)
     {
-        // Pops are counted whatever the game state, so a balloon hit outside a game still raises
-        // the count until GameStart zeroes it.
-        if (param == "balloonPopped")
+        // Pops count during a round, and after the last arrow for arrows still in flight; once a
+        // round ends by time, the arrows left in the bow no longer count.
+        if (param == "balloonPopped" && (gameStarted || arrowsLeftCount == 0))
         {
             popSuccessCount++;
             popCountTxt.SetText(popSuccessCount.ToString());
@@ -287,8 +287,8 @@ public class BalloonPop : CarnivalGame
         Carnival.Instance.isCurrentlyInGame = false;
         DropBow();
 
-        // Pops beyond the first end are still counted during the three-second wait, as pop
-        // handling ignores gameStarted.
+        // Pops of arrows still in flight after the last one are counted during the three-second
+        // wait.
         winTicketAmount = (ObscuredInt)((int)(popSuccessCount * popPerTicketReward));
         AwardBlueTickets(winTicketAmount);
 
