@@ -287,8 +287,8 @@ public class UiTests : GameTest
         Assert.Equal(1f, local.playerNameTag.transform.localScale.x, 3);
 
         // Friends-only voice chosen after no voice unmutes again.
-        SceneScript.Instance.HandleSettingsEvent("VoiceNone");
-        SceneScript.Instance.HandleSettingsEvent("VoiceFriends");
+        S.voiceDisableToggle.isOn = true;
+        S.voiceFriendsToggle.isOn = true;
         Assert.True(!Comms.IsMuted && S.voiceFriendsToggle.isOn);
     }
 
