@@ -26,13 +26,13 @@ public class PlayerTests : GameTest
         return SceneScript.Instance.localPlayer;
     }
 
-    // A second player joins through its own client, which sends its user id and name to the server.
-    static Player Remote(Player host, string userId)
+    // A second player joins through its own client, which sends its details (user "u2" by default) to the server.
+    static Player Remote(Player host, Player.CharacterCreationDetails? details = null)
     {
         EngineHost.ConnectRemoteClient().Send(new NetworkManagerCustom.CreateMMOCharacterDetails());
         EngineHost.Run(1f);
         var other = UnityEngine.Object.FindObjectsOfType<Player>().Single(x => x != host);
-        var details = new Player.CharacterCreationDetails { userId = userId, displayName = "Remote Rex" };
+        details ??= new Player.CharacterCreationDetails { userId = "u2", displayName = "Remote Rex" };
         typeof(Player).GetMethod("SendCharDataToServer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(other, new object[] { other.netIdentity, details });
         return other;
     }
@@ -45,11 +45,7 @@ public class PlayerTests : GameTest
         Assert.Equal("0x", Text(TopMenuUI.Instance, "blueTicketNum"));
 
         // A second player joins; its own client sends its looks, which the server hands on to every client.
-        EngineHost.ConnectRemoteClient().Send(new NetworkManagerCustom.CreateMMOCharacterDetails());
-        EngineHost.Run(1f);
-        var other = UnityEngine.Object.FindObjectsOfType<Player>().Single(x => x != p);
-        var details = new Player.CharacterCreationDetails { userId = "u2", displayName = "Remote Rex", faceIndex = 2, eyeTypeIndex = 1, eyeColorIndex = 2 };
-        typeof(Player).GetMethod("SendCharDataToServer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(other, new object[] { other.netIdentity, details });
+        var other = Remote(p, new Player.CharacterCreationDetails { userId = "u2", displayName = "Remote Rex", faceIndex = 2, eyeTypeIndex = 1, eyeColorIndex = 2 });
         Assert.Equal(("Remote Rex", "u2"), (other.playerNameTag.text, other.userId));
         var chibi = other.Get<RandomChibiFeatures>("chibiFeatures");
         Assert.Equal(new[] { false, false, true }, chibi.Get<List<GameObject>>("faces").Select(f => f.activeSelf));
@@ -63,7 +59,7 @@ public class PlayerTests : GameTest
     public void OnlyTheLocalPlayerActsOnTheUsersInput()
     {
         var p = Carnival();
-        var remote = Remote(p, "u2");
+        var remote = Remote(p);
         bool Plays(Player x, AnimationClip clip) => x.GetComponent<Animancer.AnimancerComponent>().IsPlaying(clip);
         int presses = EngineHost.Logs.Count;
         EngineHost.SetButton("Interact", true);
@@ -318,7 +314,7 @@ public class PlayerTests : GameTest
     public void WheelTicketsArePaidByTheServerForItsOwnPick()
     {
         var host = Carnival();
-        var remote = Remote(host, "u2");
+        var remote = Remote(host);
         remote.PlayerTrySpinServerWheel(remote.netIdentity);
         Assert.Contains(Record("u2").tickets, Enumerable.Range(0, SpinWheelManager.Instance.ItemCount).Select(SpinWheelManager.Instance.GetItemRewards));
         Assert.Equal(0u, Record().tickets);
