@@ -827,7 +827,7 @@ public class Player : MirrorIgnorancePlayer
                 StartCoroutine(UpdateTaroRewardsTextDelayed(15));
             }
             else
-                TopMenuUI.Instance.UpdateBlueTicketsText((uint)numTickets);
+                TopMenuUI.Instance.UpdateBlueTicketsText(numTickets);
         }
     }
 
