@@ -809,7 +809,7 @@ public class Player : MirrorIgnorancePlayer
             }
     }
 
-    public IEnumerator UpdateTaroRewardsTextDelayed(float delay)
+    public IEnumerator UpdateTicketsTextDelayed(float delay)
     {
         yield return new WaitForSeconds(delay);
         GetUpdatedPlayerTickets(netIdentity);
@@ -824,7 +824,7 @@ public class Player : MirrorIgnorancePlayer
 
             if (source == "DailyBonusWheel")
             {
-                StartCoroutine(UpdateTaroRewardsTextDelayed(15));
+                StartCoroutine(UpdateTicketsTextDelayed(15));
             }
             else
                 TopMenuUI.Instance.UpdateBlueTicketsText(numTickets);
