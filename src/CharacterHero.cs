@@ -108,9 +108,9 @@ public class CharacterHero : CharacterStats
         }        
     }
 
-    public void SetCanDash(bool boo)
+    public void SetCanDash(bool isAllowed)
     {
-        this.canDash = boo;
+        this.canDash = isAllowed;
         this.dashButton.SetActiveState(canDash);
 
         // Turning dash off also cuts any running tween and attack pose and hands movement back at
