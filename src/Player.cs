@@ -540,9 +540,9 @@ public class Player : MirrorIgnorancePlayer
     }
 
     [ClientRpc]
-    void Rpc_HandleSceneEvent(NetworkIdentity winnerIdentity, string eventName)
+    void Rpc_HandleSceneEvent(NetworkIdentity senderIdentity, string eventName)
     {
-        SceneScript.Instance.HandleNetworkedSceneEvent(winnerIdentity, eventName);
+        SceneScript.Instance.HandleNetworkedSceneEvent(senderIdentity, eventName);
     }
 
     [Command]
