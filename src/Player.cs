@@ -540,9 +540,9 @@ public class Player : MirrorIgnorancePlayer
     }
 
     [ClientRpc]
-    void Rpc_HandleSceneEvent(NetworkIdentity winnerIdentity, string eventName)
+    void Rpc_HandleSceneEvent(NetworkIdentity senderIdentity, string eventName)
     {
-        SceneScript.Instance.HandleNetworkedSceneEvent(winnerIdentity, eventName);
+        SceneScript.Instance.HandleNetworkedSceneEvent(senderIdentity, eventName);
     }
 
     [Command]
@@ -809,7 +809,7 @@ public class Player : MirrorIgnorancePlayer
             }
     }
 
-    public IEnumerator UpdateTaroRewardsTextDelayed(float delay)
+    public IEnumerator UpdateTicketsTextDelayed(float delay)
     {
         yield return new WaitForSeconds(delay);
         GetUpdatedPlayerTickets(netIdentity);
@@ -824,10 +824,10 @@ public class Player : MirrorIgnorancePlayer
 
             if (source == "DailyBonusWheel")
             {
-                StartCoroutine(UpdateTaroRewardsTextDelayed(15));
+                StartCoroutine(UpdateTicketsTextDelayed(15));
             }
             else
-                TopMenuUI.Instance.UpdateBlueTicketsText((uint)numTickets);
+                TopMenuUI.Instance.UpdateBlueTicketsText(numTickets);
         }
     }
 
