@@ -246,12 +246,12 @@ public class MeatHunter : CarnivalGame
 
         for (int i = 0; i < animalSpawnCount; ++i)
         {
-            var xx = new GameObject("TransformLoc");
-            xx.transform.SetParent(animalPrefabsContainer.transform);
+            var spawnPoint = new GameObject("TransformLoc");
+            spawnPoint.transform.SetParent(animalPrefabsContainer.transform);
             // yMin and yMax are both 35, so every point sits at height 35; x and z range over
             // -80..80.
-            xx.transform.position = new Vector3(Random.Range(xMin, xMax), Random.Range(yMin, yMax), Random.Range(zMin, zMax));
-            animalsTransformLocations.Add(xx.transform);
+            spawnPoint.transform.position = new Vector3(Random.Range(xMin, xMax), Random.Range(yMin, yMax), Random.Range(zMin, zMax));
+            animalsTransformLocations.Add(spawnPoint.transform);
         }
         
         for (int i = 0; i < animalSpawnCount; ++i)
