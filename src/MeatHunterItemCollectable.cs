@@ -23,12 +23,12 @@ public class MeatHunterItemCollectable : ColliderHandler
         if (popOnSpawn)
         {
             transform.DOPunchScale(new Vector3(popScale, popScale, popScale), 1f, 10, 1f);
-            var temprb = GetComponent<Rigidbody>();
+            var body = GetComponent<Rigidbody>();
             // Integer Random.Range excludes the upper bound, so x and z are in -2..2, with upward
             // force 2.
-            var randomBody = new Vector3(UnityEngine.Random.Range(-2, 3), 2f, UnityEngine.Random.Range(-2, 3));
-            temprb.AddRelativeForce(randomBody, ForceMode.Impulse);
-            temprb.AddRelativeTorque(randomBody, ForceMode.Impulse);
+            var randomImpulse = new Vector3(UnityEngine.Random.Range(-2, 3), 2f, UnityEngine.Random.Range(-2, 3));
+            body.AddRelativeForce(randomImpulse, ForceMode.Impulse);
+            body.AddRelativeTorque(randomImpulse, ForceMode.Impulse);
         }
     }
 
