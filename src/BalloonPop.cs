@@ -289,7 +289,7 @@ public class BalloonPop : CarnivalGame
 
         // Pops of arrows still in flight after the last one are counted during the three-second
         // wait.
-        winTicketAmount = (ObscuredInt)((int)(popSuccessCount * popPerTicketReward));
+        winTicketAmount = (int)(popSuccessCount * popPerTicketReward);
         AwardBlueTickets(winTicketAmount);
 
         // Also clears the depth-of-field block set at GameStart and zooms the camera back.

@@ -66,7 +66,7 @@ public class CarnivalWinResults : MonoBehaviour
         ticketWonAmount.SetText(in_num.ToString() + "x");
 
         // The win sound plays only for a positive amount; zero still shows the popup silently.
-        if ((int)in_num > 0)
+        if (in_num > 0)
         {
             SceneScript.Instance.SFX.clip = WinSuccessSFX;
             SceneScript.Instance.SFX.Play();
