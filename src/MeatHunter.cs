@@ -359,7 +359,7 @@ public class MeatHunter : CarnivalGame
     {
         var inventory =  SceneScript.Instance.localPlayer.locomotion.GetComponent<InventoryBase>();
         if (inventory == null) return;
-        for (System.Int32 i = 0; i < inventory.SlotCount; i++) {
+        for (int i = 0; i < inventory.SlotCount; i++) {
             if (inventory.GetItem(weaponItem, i) != null) {
                 inventory.RemoveItem(weaponItem, i, 1, true);
             }
