@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class DailyBonusWheel : MonoBehaviour
 {
     [SerializeField] private TextMeshPro timerLeftBeforeSpin;
-    private System.TimeSpan endTimeForSpinEnable { get; set; }
+    private System.TimeSpan timeLeftForSpinEnable { get; set; }
 
     private static DailyBonusWheel instance;
     public static DailyBonusWheel Instance
@@ -69,7 +69,7 @@ public class DailyBonusWheel : MonoBehaviour
     public void SetCountdownTimerFromLastSpun(string timeLeft)
     {
         // Expects TimeSpan text such as "05:30:00"; malformed text throws FormatException.
-        endTimeForSpinEnable = System.TimeSpan.Parse(timeLeft);
+        timeLeftForSpinEnable = System.TimeSpan.Parse(timeLeft);
     }
 
     private IEnumerator UpdateTimerCountDown()
@@ -78,14 +78,14 @@ public class DailyBonusWheel : MonoBehaviour
         // drop out of the display.
         while (gameObject != null)
         {
-            endTimeForSpinEnable -= new System.TimeSpan(0, 0, 1);
+            timeLeftForSpinEnable -= new System.TimeSpan(0, 0, 1);
 
-            string timeStr = string.Format("{0:D2}:{1:D2}:{2:D2}", endTimeForSpinEnable.Hours, endTimeForSpinEnable.Minutes, endTimeForSpinEnable.Seconds);
+            string timeStr = string.Format("{0:D2}:{1:D2}:{2:D2}", timeLeftForSpinEnable.Hours, timeLeftForSpinEnable.Minutes, timeLeftForSpinEnable.Seconds);
 
             timerLeftBeforeSpin.SetText(timeStr);
             // Once all fields reach zero or go below, the free-spin label replaces the time, and
             // the value keeps decreasing below zero.
-            if (endTimeForSpinEnable.Hours <= 0 && endTimeForSpinEnable.Minutes <= 0 && endTimeForSpinEnable.Seconds <= 0)
+            if (timeLeftForSpinEnable.Hours <= 0 && timeLeftForSpinEnable.Minutes <= 0 && timeLeftForSpinEnable.Seconds <= 0)
             {
                 timerLeftBeforeSpin.SetText("Daily Free Spin");
             }
