@@ -180,7 +180,7 @@ public class ChatBubble : MonoBehaviour
 
     public void ShowBubbleText(string in_txt, int size = (int) BubbleSize.Small)
     {
-        SetSizeActive((int)size);
+        SetSizeActive(size);
 
         ShowHide(true);
 
