@@ -491,7 +491,7 @@ public class SceneScript : MonoBehaviour
     {
         // Compared as long so large unsigned ticket counts are not truncated. A negative num
         // passes the check and wraps in the uint cast.
-        if ((long)Instance.localPlayer.currentTicketsCount >= num)
+        if (Instance.localPlayer.currentTicketsCount >= num)
         {
             Instance.localPlayer.SpendTickets(Instance.localPlayer.netIdentity, (uint)num, source);
             return true;
