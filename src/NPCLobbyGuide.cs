@@ -70,8 +70,8 @@ public class NPCLobbyGuide : NPCBase
 
         if (!PlayerPrefs.HasKey("SeenGuide"))
         {
-            // Size 1 is BubbleSize.Medium, used for the longer text.
-            chatBubble.ShowBubbleText("Welcome Traveler! Would you like to learn more about the Sylatia?", 1);
+            // The medium bubble is used for the longer text.
+            chatBubble.ShowBubbleText("Welcome Traveler! Would you like to learn more about the Sylatia?", (int)ChatBubble.BubbleSize.Medium);
             PlayerPrefs.SetInt("SeenGuide", 1);
         }
         else
@@ -114,8 +114,8 @@ public class NPCLobbyGuide : NPCBase
     public void UIWhereAmISelected()
     {
         InteractionEnded();
-        // Size 1 picks the medium bubble because this text is too long for the small one.
-        chatBubble.ShowBubbleText("You are currently in town, also known as the lobby.  This is where travelers start out.  It is also the central hub that connects to many different worlds and games through portals!", 1);
+        // The medium bubble is picked because this text is too long for the small one.
+        chatBubble.ShowBubbleText("You are currently in town, also known as the lobby.  This is where travelers start out.  It is also the central hub that connects to many different worlds and games through portals!", (int)ChatBubble.BubbleSize.Medium);
     }
 
     public void UIHowToEarnSelected()
