@@ -132,8 +132,8 @@ public class TopMenuUI : UIBase
         blueTicketNum.SetText(numTickets.ToString() + "x");
     }
 
-    public void UpdateTaroRewardsText(uint numTickets)
+    public void UpdateTaroRewardsText(uint taroAmount)
     {
-        taroTokensAwardsNum.SetText(numTickets.ToString() + "x");
+        taroTokensAwardsNum.SetText(taroAmount.ToString() + "x");
     }
 }
