@@ -329,10 +329,10 @@ public class MoralisAppManager : AuthenticationKit
     // This needs to be called once at beginning of game. It needs to be called before instance of something.
     public static async Task InitializeMoralisOnServer()
     {
-        string apiId = CommandLineOptions.instance().moralis_game_server_appid;
+        string appId = CommandLineOptions.instance().moralis_game_server_appid;
         string serverUrl = "https://game-server.example:2053/server";
         
-        Moralis.Start(serverUrl, apiId, CommandLineOptions.instance().moralis_game_server_key);
+        Moralis.Start(serverUrl, appId, CommandLineOptions.instance().moralis_game_server_key);
     }
 
     public void LaunchGame()
