@@ -20,12 +20,12 @@ public class MessageBaseUI : MonoBehaviour {
     public void SetText(string str, float hideDelay = 5f) {
         StopAllCoroutines();
         ShowHide(true);
-        StartCoroutine(DelayedTownHiding(hideDelay));
+        StartCoroutine(DelayedHiding(hideDelay));
         text.SetText(str);
         text.SetAllDirty();
     }
 
-    IEnumerator DelayedTownHiding(float in_delay) {
+    IEnumerator DelayedHiding(float in_delay) {
         yield return new WaitForSeconds(in_delay);
         ShowHide(false);
     }

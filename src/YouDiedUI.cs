@@ -25,11 +25,11 @@ public class YouDiedUI : UIBase
     public void Init(Player in_localPlayer, Vector3 pos)
     {
         Debug.Log("you died, restarting scene");
-        StartCoroutine(zeroPlayerLocation(in_localPlayer, pos));
+        StartCoroutine(ReturnPlayerToLocation(in_localPlayer, pos));
         in_localPlayer.playerAnimations.Play(in_localPlayer.playerAnimations.drown);
     }
 
-    System.Collections.IEnumerator zeroPlayerLocation(Player inPlayer, Vector3 pos)
+    System.Collections.IEnumerator ReturnPlayerToLocation(Player inPlayer, Vector3 pos)
     {
         // The panel stays up for secondsBeforeReturn before the respawn.
         yield return new WaitForSeconds(secondsBeforeReturn);
